@@ -1,0 +1,13 @@
+namespace Elralia.Environment
+{
+    /// <summary>
+    /// Environment module shapes used by the environment code.
+    /// </summary>
+    public enum ModuleType
+    {
+        Tunnel,
+        Wide,
+        Open,
+        Branching
+    }
+}
