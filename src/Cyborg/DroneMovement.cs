@@ -47,7 +47,7 @@ namespace Cyborg
 		/// Configuration bundled blue-print for drone
 		/// </summary>
 		[SerializeField]
-		private MovementConfiguration activeConfig = null;
+		private MovementConfiguration activeConfig;
 
 		/// <summary>
 		/// Controller that this drone is assigned to

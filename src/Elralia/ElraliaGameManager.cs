@@ -2,20 +2,13 @@ using Elralia.EventsSystem;
 using UnityEngine;
 
 
-using Elralia.InputSchema;
 using DarkTonic.MasterAudio;
 
 using Common.Scripts.Game;
 
 using LannoLor.Application.Game;
-using LannoLor.Application.Game.PlayerPrefs;
-using LannoLor.Application.Managers;
 using LannoLor.Application.Pools;
-using LannoLor.Application.Terminal.FactoryPresets;
 using Common.Time;
-using Common.Scripts.Game.Score.Publisher;
-using LannoLor.Application.Game.Score;
-using Common.Scripts.Game.Castle;
 using Chronos;
 
 namespace Elralia

@@ -29,7 +29,7 @@ namespace Common.UI
         {
             // Based on total time rather than accumulated, so all renderers stay in step. At 4 s
             // the default gives (0, -2).
-            Vector2 textureOffset = ScrollSpeed*Time.time;
+            Vector2 textureOffset = ScrollSpeed*UnityEngine.Time.time;
 
             for (int j = 0; j < backgroundRenderers.Count; ++j)
             {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Elralia.EventsSystem;
-using LannoLor.Application.Extensions;
 using LannoLor.Application.Pools;
 using Elralia.Environment;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DigitalRuby.PyroParticles;
 using Elralia.Player;
 
 namespace Elralia.Boss

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Elralia.EventsSystem;
-using Elralia.Gameplay.Player;
 
 namespace Elralia.FX
 {	

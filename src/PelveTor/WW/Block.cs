@@ -1,4 +1,3 @@
-using Common.Scripts.VoodooInput;
 using UnityEngine;
 using Common;
 using Chronos;

@@ -102,7 +102,7 @@ namespace PelveTor.WW {
         private void OnTriggerEnter(Collider col)
         {
             //If you are a parademon:
-            if (!playerHealth.dead && enemyMove.enemyType == EnemyType.parademon && col.gameObject == playerEnemyAttackCollider && enemyMove.CurrentTarget == EnemyTarget.player && !enemyHealth.Dying)
+            if (!playerHealth.dead && enemyMove.enemyType == EnemyType.Melee && col.gameObject == playerEnemyAttackCollider && enemyMove.CurrentTarget == EnemyTarget.Player && !enemyHealth.Dying)
             {
                 inRange = true;
                 // canAttack is reset on entry so an enemy that left mid-cooldown can attack again.
@@ -113,7 +113,7 @@ namespace PelveTor.WW {
 
         private void OnTriggerExit(Collider col)
         {
-            if (!playerHealth.dead && enemyMove.enemyType == EnemyType.parademon && col.gameObject == playerEnemyAttackCollider && enemyMove.CurrentTarget == EnemyTarget.player)
+            if (!playerHealth.dead && enemyMove.enemyType == EnemyType.Melee && col.gameObject == playerEnemyAttackCollider && enemyMove.CurrentTarget == EnemyTarget.Player)
             {
                 inRange = false;
                 // The attack animation speed is restored so the hover plays at normal rate.
@@ -138,7 +138,7 @@ namespace PelveTor.WW {
         private void attack()
         {
             //If you are a parademon:
-            if (enemyMove.enemyType == EnemyType.parademon && enemyMove.CurrentTarget == EnemyTarget.player && playerHealth.currentHealth > 0 && canAttack)
+            if (enemyMove.enemyType == EnemyType.Melee && enemyMove.CurrentTarget == EnemyTarget.Player && playerHealth.currentHealth > 0 && canAttack)
             {
                 doAttack();
             }
@@ -199,7 +199,7 @@ namespace PelveTor.WW {
         private System.Collections.IEnumerator attackCooldown()
         {
             yield return timeline.WaitForSeconds(2.0f);
-            if (!attackCancelled && enemyMove.enemyType == EnemyType.parademon)
+            if (!attackCancelled && enemyMove.enemyType == EnemyType.Melee)
             {
                 canDamage = false;
                 canAttack = true;

@@ -150,7 +150,7 @@ namespace PelveTor.WW {
 			printFallHeight = wwEnemyManagerRef.printFallHeight;
 
 			switch (enemyType) {
-				case EnemyType.Speed:
+				case EnemyType.Melee:
 					directionOrient = new Vector3(headset.position.x, transform.position.y, headset.position.z);
 					transform.LookAt (directionOrient);
 					break;

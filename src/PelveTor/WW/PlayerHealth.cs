@@ -74,7 +74,7 @@ namespace PelveTor.WW
 			// cannot trigger the death sequence a second time.
 			if (currentHealth > 0 && !dashRef.IsDashing) {
                 //ignore damage reduction in WWform
-                if (wwManagerRef.CurrentForm == PlayerForm.PelveTor) {
+                if (wwManagerRef.CurrentForm == PlayerForm.human) {
                     currentHealth -= amount;
                 }
                 else {

@@ -45,8 +45,8 @@ namespace PelveTor.WW
 
 		void OnTriggerEnter(Collider col)
 		{
-            // The sword only deals damage in PelveTor form.
-            if(wwManagerRef.CurrentForm == PlayerForm.PelveTor) {
+            // The sword only deals damage in human form.
+            if(wwManagerRef.CurrentForm == PlayerForm.human) {
                 if (!col.isTrigger && col.gameObject.CompareTag("Enemy")) {
                     if (dashRef.IsDashing) {
                         if (dashRef.currentDashType == DashVar.SwordDash) {

@@ -1,7 +1,6 @@
 using DarkTonic.MasterAudio;
 using LannoLor.Application;
 using LannoLor.Application.Game;
-using LannoLor.Common.Utility.System;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Events;

@@ -11,7 +11,7 @@ namespace Lormeren.Car.Input
 {
 	public class LormerenGazeHandler : MonoBehaviour, IPointerExitHandler, IPointerClickHandler, IPointerEnterHandler, ICustomAutoTrigger, ICustomDwellTime
 	{
-		private static readonly int SpinHash = Animator.StringToHash("Spin");
+		private static readonly int SpinHash = UnityEngine.Animator.StringToHash("Spin");
 
 		[SerializeField, UsedImplicitly]
 		private RayBasedProjectile rayBasedProjectileLeft;
@@ -20,7 +20,7 @@ namespace Lormeren.Car.Input
 		private RayBasedProjectile rayBasedProjectileRight;
 
 		[SerializeField, UsedImplicitly]
-		private Animator animator;
+		private UnityEngine.Animator animator;
 
 		[SerializeField, UsedImplicitly]
 		private float delay;

@@ -1,0 +1,43 @@
+// Stand-in for the engine (UnityEngine): the inspector and component attributes the scripts carry.
+using System;
+
+namespace UnityEngine {
+
+    [AttributeUsage( AttributeTargets.Field )]
+    public sealed class SerializeField : Attribute { }
+
+    [AttributeUsage( AttributeTargets.Field )]
+    public sealed class HideInInspector : Attribute { }
+
+    public abstract class PropertyAttribute : Attribute { }
+
+    [AttributeUsage( AttributeTargets.Field )]
+    public class TooltipAttribute : PropertyAttribute {
+        public readonly string tooltip;
+        public TooltipAttribute( string tooltip ) { this.tooltip = tooltip; }
+    }
+
+    [AttributeUsage( AttributeTargets.Field )]
+    public sealed class RangeAttribute : PropertyAttribute {
+        public readonly float min;
+        public readonly float max;
+        public RangeAttribute( float min, float max ) { this.min = min; this.max = max; }
+    }
+
+    /// <summary>AddComponent (and the engine's editor) adds the named components first when they are missing.</summary>
+    [AttributeUsage( AttributeTargets.Class, AllowMultiple = true, Inherited = true )]
+    public sealed class RequireComponent : Attribute {
+        public Type m_Type0;
+        public Type m_Type1;
+        public RequireComponent( Type requiredComponent ) { m_Type0 = requiredComponent; }
+        public RequireComponent( Type requiredComponent, Type requiredComponent2 ) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+    }
+
+    [AttributeUsage( AttributeTargets.Class )]
+    public sealed class AddComponentMenu : Attribute {
+        public AddComponentMenu( string menuName ) { }
+    }
+
+    [AttributeUsage( AttributeTargets.Class )]
+    public sealed class ExecuteInEditMode : Attribute { }
+}

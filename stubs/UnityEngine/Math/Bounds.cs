@@ -1,0 +1,70 @@
+// Stand-in for the engine (UnityEngine): a plain axis-aligned box (center and extents).
+using System;
+using System.Globalization;
+
+namespace UnityEngine {
+
+    public struct Bounds {
+        Vector3 m_Center;
+        Vector3 m_Extents;
+
+        public Bounds( Vector3 center, Vector3 size ) { m_Center = center; m_Extents = size * 0.5f; }
+
+        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+        public Vector3 min { get { return m_Center - m_Extents; } }
+        public Vector3 max { get { return m_Center + m_Extents; } }
+
+        public void SetMinMax( Vector3 min, Vector3 max ) {
+            m_Extents = ( max - min ) * 0.5f;
+            m_Center = min + m_Extents;
+        }
+
+        public void Encapsulate( Vector3 point ) { SetMinMax( Vector3.Min( min, point ), Vector3.Max( max, point ) ); }
+
+        public void Encapsulate( Bounds bounds ) {
+            Encapsulate( bounds.min );
+            Encapsulate( bounds.max );
+        }
+
+        public bool Contains( Vector3 point ) {
+            Vector3 lo = min, hi = max;
+            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+        }
+
+        public bool Intersects( Bounds bounds ) {
+            Vector3 lo = min, hi = max, blo = bounds.min, bhi = bounds.max;
+            return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
+        }
+
+        /// <summary>True when the ray meets the box; distance is where it enters (0 when it starts inside).</summary>
+        public bool IntersectRay( Ray ray, out float distance ) {
+            float tMin = 0f, tMax = float.PositiveInfinity;
+            Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
+            for ( int i = 0; i < 3; i++ ) {
+                float oi = i == 0 ? o.x : i == 1 ? o.y : o.z;
+                float di = i == 0 ? d.x : i == 1 ? d.y : d.z;
+                float loi = i == 0 ? lo.x : i == 1 ? lo.y : lo.z;
+                float hii = i == 0 ? hi.x : i == 1 ? hi.y : hi.z;
+                if ( Math.Abs( di ) < 1e-12f ) {
+                    if ( oi < loi || oi > hii ) { distance = 0f; return false; }
+                    continue;
+                }
+                float t1 = ( loi - oi ) / di, t2 = ( hii - oi ) / di;
+                if ( t1 > t2 ) { float tmp = t1; t1 = t2; t2 = tmp; }
+                tMin = Math.Max( tMin, t1 );
+                tMax = Math.Min( tMax, t2 );
+                if ( tMin > tMax ) { distance = 0f; return false; }
+            }
+            distance = tMin;
+            return true;
+        }
+
+        public Vector3 ClosestPoint( Vector3 point ) { return Vector3.Max( min, Vector3.Min( max, point ) ); }
+
+        public override string ToString() {
+            return string.Format( CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents );
+        }
+    }
+}

@@ -1,0 +1,112 @@
+// Stand-in for the engine (UnityEngine): a plain 3D vector (left-handed: +X right, +Y up, +Z forward).
+using System;
+using System.Globalization;
+
+namespace UnityEngine {
+
+    public struct Vector3 : IEquatable<Vector3> {
+        public float x;
+        public float y;
+        public float z;
+
+        public Vector3( float x, float y, float z ) { this.x = x; this.y = y; this.z = z; }
+        public Vector3( float x, float y ) { this.x = x; this.y = y; z = 0f; }
+
+        public static Vector3 zero { get { return new Vector3( 0f, 0f, 0f ); } }
+        public static Vector3 one { get { return new Vector3( 1f, 1f, 1f ); } }
+        public static Vector3 up { get { return new Vector3( 0f, 1f, 0f ); } }
+        public static Vector3 down { get { return new Vector3( 0f, -1f, 0f ); } }
+        public static Vector3 right { get { return new Vector3( 1f, 0f, 0f ); } }
+        public static Vector3 left { get { return new Vector3( -1f, 0f, 0f ); } }
+        public static Vector3 forward { get { return new Vector3( 0f, 0f, 1f ); } }
+        public static Vector3 back { get { return new Vector3( 0f, 0f, -1f ); } }
+
+        public float magnitude { get { return (float)Math.Sqrt( x * x + y * y + z * z ); } }
+        public float sqrMagnitude { get { return x * x + y * y + z * z; } }
+        public Vector3 normalized { get { return Normalize( this ); } }
+
+        public void Normalize() { this = Normalize( this ); }
+
+        public static Vector3 Normalize( Vector3 value ) {
+            float mag = value.magnitude;
+            return mag > 1e-5f ? value / mag : zero;
+        }
+
+        public static float Magnitude( Vector3 vector ) { return vector.magnitude; }
+        public static float Dot( Vector3 lhs, Vector3 rhs ) { return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z; }
+
+        public static Vector3 Cross( Vector3 lhs, Vector3 rhs ) {
+            return new Vector3( lhs.y * rhs.z - lhs.z * rhs.y, lhs.z * rhs.x - lhs.x * rhs.z, lhs.x * rhs.y - lhs.y * rhs.x );
+        }
+
+        public static float Distance( Vector3 a, Vector3 b ) { return ( a - b ).magnitude; }
+        public static Vector3 Scale( Vector3 a, Vector3 b ) { return new Vector3( a.x * b.x, a.y * b.y, a.z * b.z ); }
+        public static Vector3 Min( Vector3 a, Vector3 b ) { return new Vector3( Math.Min( a.x, b.x ), Math.Min( a.y, b.y ), Math.Min( a.z, b.z ) ); }
+        public static Vector3 Max( Vector3 a, Vector3 b ) { return new Vector3( Math.Max( a.x, b.x ), Math.Max( a.y, b.y ), Math.Max( a.z, b.z ) ); }
+
+        /// <summary>Angle in degrees (0..180) between two directions.</summary>
+        public static float Angle( Vector3 from, Vector3 to ) {
+            float denominator = (float)Math.Sqrt( from.sqrMagnitude * to.sqrMagnitude );
+            if ( denominator < 1e-15f ) return 0f;
+            float dot = Mathf.Clamp( Dot( from, to ) / denominator, -1f, 1f );
+            return (float)Math.Acos( dot ) * Mathf.Rad2Deg;
+        }
+
+        public static Vector3 Lerp( Vector3 a, Vector3 b, float t ) {
+            t = Mathf.Clamp01( t );
+            return new Vector3( a.x + ( b.x - a.x ) * t, a.y + ( b.y - a.y ) * t, a.z + ( b.z - a.z ) * t );
+        }
+
+        public static Vector3 MoveTowards( Vector3 current, Vector3 target, float maxDistanceDelta ) {
+            Vector3 delta = target - current;
+            float dist = delta.magnitude;
+            if ( dist <= maxDistanceDelta || dist == 0f ) return target;
+            return current + delta / dist * maxDistanceDelta;
+        }
+
+        public static Vector3 Reflect( Vector3 inDirection, Vector3 inNormal ) {
+            return -2f * Dot( inNormal, inDirection ) * inNormal + inDirection;
+        }
+
+        public static Vector3 ProjectOnPlane( Vector3 vector, Vector3 planeNormal ) {
+            float sqr = planeNormal.sqrMagnitude;
+            if ( sqr < float.Epsilon ) return vector;
+            return vector - planeNormal * ( Dot( vector, planeNormal ) / sqr );
+        }
+
+        /// <summary>Turns the direction of a toward b and moves its length linearly.</summary>
+        public static Vector3 Slerp( Vector3 a, Vector3 b, float t ) {
+            t = Mathf.Clamp01( t );
+            float magA = a.magnitude;
+            float magB = b.magnitude;
+            if ( magA < 1e-5f || magB < 1e-5f ) return Lerp( a, b, t );
+            float length = magA + ( magB - magA ) * t;
+            Vector3 axis = Cross( a, b );
+            float angle = Angle( a, b );
+            if ( axis.sqrMagnitude < 1e-12f ) {
+                if ( angle < 90f ) return Lerp( a / magA, b / magB, t ).normalized * length;
+                axis = Cross( a, Math.Abs( a.x ) < 0.9f * magA ? right : up );
+            }
+            return Quaternion.AngleAxis( angle * t, axis ) * ( a / magA ) * length;
+        }
+
+        public static Vector3 operator +( Vector3 a, Vector3 b ) { return new Vector3( a.x + b.x, a.y + b.y, a.z + b.z ); }
+        public static Vector3 operator -( Vector3 a, Vector3 b ) { return new Vector3( a.x - b.x, a.y - b.y, a.z - b.z ); }
+        public static Vector3 operator -( Vector3 a ) { return new Vector3( -a.x, -a.y, -a.z ); }
+        public static Vector3 operator *( Vector3 a, float d ) { return new Vector3( a.x * d, a.y * d, a.z * d ); }
+        public static Vector3 operator *( float d, Vector3 a ) { return new Vector3( a.x * d, a.y * d, a.z * d ); }
+        public static Vector3 operator /( Vector3 a, float d ) { return new Vector3( a.x / d, a.y / d, a.z / d ); }
+
+        /// <summary>Equal when closer than 1e-5, as the engine compares.</summary>
+        public static bool operator ==( Vector3 lhs, Vector3 rhs ) { return ( lhs - rhs ).sqrMagnitude < 9.99999944E-11f; }
+        public static bool operator !=( Vector3 lhs, Vector3 rhs ) { return !( lhs == rhs ); }
+
+        public bool Equals( Vector3 other ) { return x.Equals( other.x ) && y.Equals( other.y ) && z.Equals( other.z ); }
+        public override bool Equals( object other ) { return other is Vector3 v && Equals( v ); }
+        public override int GetHashCode() { return HashCode.Combine( x, y, z ); }
+
+        public override string ToString() {
+            return string.Format( CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z );
+        }
+    }
+}
