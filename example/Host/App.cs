@@ -28,6 +28,11 @@ namespace Example.Host {
         /// <summary>The scenes by number (the <see cref="SelravexGame"/> values).</summary>
         public static readonly Dictionary<int, Action<Scene>> Scenes = new Dictionary<int, Action<Scene>> {
             { (int)SelravexGame.BelraRex, Example.Scenes.Hub.Build },
+            { (int)SelravexGame.Cyborg, Example.Scenes.Cyborg.Build },
+            { (int)SelravexGame.Lormeren, Example.Scenes.Lormeren.Build },
+            { (int)SelravexGame.ElraLia, Example.Scenes.Elralia.Build },
+            { (int)SelravexGame.Flash, Example.Scenes.Flash.Build },
+            { (int)SelravexGame.PelveTor, Example.Scenes.PelveTor.Build },
         };
 
         public static ApplicationManager ApplicationManager { get; private set; }
@@ -49,6 +54,7 @@ namespace Example.Host {
                 Console.WriteLine( "== scene {0} ({1}) loaded", scene.buildIndex, (SelravexGame)scene.buildIndex );
                 var build = new Scene();
                 if ( Scenes.TryGetValue( scene.buildIndex, out var builder ) ) builder( build );
+                Example.Scenes.Props.Build( build, scene.buildIndex );
                 build.Done();
             };
 

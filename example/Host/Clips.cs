@@ -29,10 +29,11 @@ namespace Example.Host {
         /// <summary>
         /// When <paramref name="parameter"/> is set (to <paramref name="when"/>, or at all when null), sends
         /// <paramref name="animationEvent"/> after <paramref name="seconds"/>; <paramref name="during"/> gets the clip's
-        /// progress each frame.
+        /// progress each frame. Adding the same clip again replaces it.
         /// </summary>
         public static void Add ( string parameter, bool? when, float seconds, string animationEvent, object argument = null, Action<GameObject, float> during = null ) {
             if ( !clips.TryGetValue( parameter, out var list ) ) clips[parameter] = list = new List<Clip>();
+            list.RemoveAll( c => c.When == when && c.Event == animationEvent );
             list.Add( new Clip { When = when, Seconds = seconds, Event = animationEvent, Argument = argument, During = during } );
         }
 
