@@ -12,7 +12,9 @@ using Common.UI.Loading;
 using Common.UI.Pausing;
 using LannoLor.Application;
 using LannoLor.Application.Input.ReticleSystem;
+using LoadGame;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -40,8 +42,10 @@ namespace Example.Host {
         public static void Start () {
             Clips.Add( "TransitionOn", true, 0.5f, "TransitionPoint", 1 );
             Clips.Add( "TransitionOn", false, 0.5f, "TransitionPoint", 0 );
-            Clips.Add( "on", true, 0.5f, "TransitionPoint", 1 );
-            Clips.Add( "on", false, 0.5f, "TransitionPoint", 0 );
+            // A menu's "on" clip brings its panel of buttons in and takes it away at its end, so a gone menu
+            // does not stand in the gaze.
+            Clips.Add( "on", true, 0.5f, "TransitionPoint", 1, ( go, t ) => Panel( go, true ) );
+            Clips.Add( "on", false, 0.5f, "TransitionPoint", 0, ( go, t ) => Panel( go, t < 1f ) );
             Clips.Add( "showCountDown", null, 3f, "Go" );
             Clips.Add( "scoreOn", true, 2f, "ScoringMenuDone", null, ( go, t ) => {
                 foreach ( var screen in go.GetComponentsInChildren<SetupScoreScreen>( false ) ) {
@@ -86,13 +90,26 @@ namespace Example.Host {
             Engine.Step();
         }
 
-        /// <summary>The pre-level menu: a menu a game, its Go and Home buttons and the transition cube.</summary>
+        private static void Panel ( GameObject menu, bool shown ) {
+            var panel = menu.transform.Find( "Panel" );
+            if ( panel != null ) panel.gameObject.SetActive( shown );
+        }
+
+        /// <summary>
+        /// The pre-level menu: a menu a game, its Go and Home buttons (on a panel its "on" clip shows) and the
+        /// transition cube; with the loading scene's mute settings and audio listener.
+        /// </summary>
         private static void LoadingMenu ( Scene root ) {
             var go = root.Object( "LoadingMenu", null, new Vector3( 0f, 0f, 2f ) );
             root.Add<Animator>( go );
+            root.Add<LoadGameMuteSettings>( go,
+                "muted", new AudioMixerSnapshot { name = "Muted" },
+                "notMuted", new AudioMixerSnapshot { name = "NotMuted" },
+                "audioListener", root.Add<AudioListener>( go ) );
+            var panel = root.Object( "Panel", go.transform, Vector3.zero, false );
             var menus = new GameObject[5];
             for ( var i = 0; i < menus.Length; i++ ) {
-                menus[i] = root.Object( (SelravexGame)( i + 1 ) + "Menu", go.transform );
+                menus[i] = root.Object( (SelravexGame)( i + 1 ) + "Menu", panel.transform );
             }
             var invertYaw = Toggle( root, "InvertYawToggle", menus[(int)SelravexGame.Flash - 1].transform, "Flash.InvertedYaw", new Vector3( -0.5f, -0.5f, 0f ) );
             var invertRoll = Toggle( root, "InvertRollToggle", menus[(int)SelravexGame.Flash - 1].transform, "Flash.InvertedRoll", new Vector3( 0.5f, -0.5f, 0f ) );
@@ -106,8 +123,8 @@ namespace Example.Host {
             root.Add<Animator>( cube );
             var menu = root.Add<CountDown>( go,
                 "gameMenus", menus,
-                "goButton", Button( root, "GoButton", go.transform, new Vector3( 0.5f, 0f, 0f ) ),
-                "homeButton", Button( root, "HomeButton", go.transform, new Vector3( -0.5f, 0f, 0f ) ),
+                "goButton", Button( root, "GoButton", panel.transform, new Vector3( 0.5f, 0f, 0f ) ),
+                "homeButton", Button( root, "HomeButton", panel.transform, new Vector3( -0.5f, 0f, 0f ) ),
                 "transitionCube", root.Add<TransitionCube>( cube ),
                 "playerPrefToggles", new[] { invertYaw, invertRoll } );
             Scene.Get<Button>( menu, "goButton" ).onClick.AddListener( menu.PressedPlay );
@@ -125,21 +142,29 @@ namespace Example.Host {
             var go = scene.Object( name, parent, localPosition );
             scene.Add<BoxCollider>( go ).size = new Vector3( 0.4f, 0.2f, 0.05f );
             scene.Add<Toggle>( go );
+            scene.Add<CustomDwellTime>( go, "customDwellTime", 1f );
             return scene.Add<PlayerPrefToggle>( go, "preferenceKey", key );
         }
 
         /// <summary>
         /// The scoring and pause menus a game scene holds: the score screen with one win/fail view a game and its own
-        /// transition cube, and the pause button with its menu.
+        /// transition cube, its buttons on a panel its "on" clip shows; and the pause button, below the view, with its
+        /// menu.
         /// </summary>
         public static void GameMenus ( Scene scene ) {
             var go = scene.Object( "ScoringMenu", null, new Vector3( 0f, 0f, 2f ) );
             var animator = scene.Add<Animator>( go );
+            var panel = scene.Object( "Panel", go.transform, Vector3.zero, false );
+            var logos = new object[] {
+                "cyborgLogo", new Sprite { name = "CyborgLogo" }, "lormerenLogo", new Sprite { name = "LormerenLogo" },
+                "elraliaLogo", new Sprite { name = "ElraliaLogo" }, "flashLogo", new Sprite { name = "FlashLogo" },
+                "wwLogo", new Sprite { name = "PelveTorLogo" }, "belrarexLogo", new Sprite { name = "BelraRexLogo" } };
             var views = new WinLooseView[5];
             for ( var i = 0; i < views.Length; i++ ) {
                 var view = scene.Object( (SelravexGame)( i + 1 ) + "Score", go.transform );
                 var text = scene.Add<Text>( scene.Object( "ScoreText", view.transform ) );
                 scene.Add<Image>( scene.Object( "Logo", view.transform ) );
+                scene.Add<SetupScoreScreen>( view, logos );
                 scene.Add<SetupScoreScreen>( view, "scoreText", text, "animator", animator, "logoObject", view.transform.Find( "Logo" ).gameObject );
                 views[i] = scene.Add<WinLooseView>( view,
                     "winView", scene.Object( "WinView", view.transform ),
@@ -148,9 +173,9 @@ namespace Example.Host {
             var cube = scene.Object( "ScoreTransitionCube", go.transform );
             scene.Add<Animator>( cube );
             var menu = scene.Add<UIScoringMenu>( go,
-                "replayButton", Button( scene, "ReplayButton", go.transform, new Vector3( -0.5f, 0f, 0f ) ),
-                "homeButton", Button( scene, "ScoreHomeButton", go.transform, new Vector3( 0f, -0.3f, 0f ) ),
-                "nextButton", Button( scene, "NextButton", go.transform, new Vector3( 0.5f, 0f, 0f ) ),
+                "replayButton", Button( scene, "ReplayButton", panel.transform, new Vector3( -0.5f, 0f, 0f ) ),
+                "homeButton", Button( scene, "ScoreHomeButton", panel.transform, new Vector3( 0f, -0.3f, 0f ) ),
+                "nextButton", Button( scene, "NextButton", panel.transform, new Vector3( 0.5f, 0f, 0f ) ),
                 "transitionCube", scene.Add<TransitionCube>( cube ),
                 "scoreAudioSource", scene.Add<AudioSource>( go ),
                 "winLooseViews", views,
@@ -159,14 +184,15 @@ namespace Example.Host {
             Scene.Get<Button>( menu, "homeButton" ).onClick.AddListener( menu.Home );
             Scene.Get<Button>( menu, "nextButton" ).onClick.AddListener( menu.Next );
 
-            var pause = scene.Object( "PauseMenu", null, new Vector3( 0f, -1f, 1.5f ) );
-            var panel = scene.Object( "PausePanel", pause.transform, default( Vector3 ), false );
-            var pauseMenu = scene.Add<UIPauseMenu>( pause, "menu", panel );
-            var open = Button( scene, "PauseButton", pause.transform, Vector3.zero );
+            // The menu stands at the head and turns with its yaw.
+            var pause = scene.Object( "PauseMenu" );
+            var pausePanel = scene.Object( "PausePanel", pause.transform, new Vector3( 0f, 0f, 1.5f ), false );
+            var pauseMenu = scene.Add<UIPauseMenu>( pause, "menu", pausePanel );
+            var open = Button( scene, "PauseButton", pause.transform, new Vector3( 0f, -0.9f, 1.5f ) );
             scene.Add<OpenPauseButton>( open.gameObject );
             open.onClick.AddListener( () => pauseMenu.Open = true );
-            Button( scene, "ResumeButton", panel.transform, new Vector3( 0f, 0.3f, 0f ) ).onClick.AddListener( () => pauseMenu.Open = false );
-            Button( scene, "PauseHomeButton", panel.transform, new Vector3( 0f, -0.3f, 0f ) ).onClick.AddListener( pauseMenu.Home );
+            Button( scene, "ResumeButton", pausePanel.transform, new Vector3( 0f, 0.3f, 0f ) ).onClick.AddListener( () => pauseMenu.Open = false );
+            Button( scene, "PauseHomeButton", pausePanel.transform, new Vector3( 0f, -0.3f, 0f ) ).onClick.AddListener( pauseMenu.Home );
         }
 
         /// <summary>The last score the scoring part holds, as the score screen shows it.</summary>

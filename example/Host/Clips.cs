@@ -52,6 +52,8 @@ namespace Example.Host {
         private static void OnCommanded ( Animator animator, string parameter ) {
             if ( !clips.TryGetValue( parameter, out var list ) || !animator.gameObject.activeInHierarchy ) return;
             var player = animator.GetComponent<ClipPlayer>() ?? animator.gameObject.AddComponent<ClipPlayer>();
+            // A bool set to the value it has starts no transition, so its clips don't play again.
+            if ( list.Exists( c => c.When != null ) && !player.Changed( parameter, animator.GetBool( parameter ) ) ) return;
             foreach ( var clip in list ) {
                 if ( clip.When == null || animator.GetBool( parameter ) == clip.When ) {
                     player.Play( parameter, Run( animator.gameObject, clip ) );
@@ -71,6 +73,14 @@ namespace Example.Host {
         /// <summary>Plays one clip a parameter: a new command for it replaces the running clip.</summary>
         internal sealed class ClipPlayer : MonoBehaviour {
             private readonly Dictionary<string, Coroutine> playing = new Dictionary<string, Coroutine>();
+            private readonly Dictionary<string, bool> values = new Dictionary<string, bool>();
+
+            /// <summary>Whether the bool differs from the last value set (false at first, as on a new animator).</summary>
+            internal bool Changed ( string parameter, bool value ) {
+                values.TryGetValue( parameter, out var last );
+                values[parameter] = value;
+                return last != value;
+            }
 
             internal void Play ( string parameter, IEnumerator clip ) {
                 if ( playing.TryGetValue( parameter, out var running ) && running != null ) StopCoroutine( running );

@@ -61,13 +61,34 @@ namespace Example.Host {
         private static void Show ( string name ) {
             var go = GameObject.Find( name );
             if ( go == null ) { Console.WriteLine( name + ": not found or inactive" ); return; }
-            Console.WriteLine( "{0}: active={1} position={2}", go.name, go.activeInHierarchy, go.transform.position );
+            Console.WriteLine( "{0}: active={1} position={2} rotation={3} scale={4}", go.name, go.activeInHierarchy, go.transform.position,
+                go.transform.eulerAngles, go.transform.localScale );
             foreach ( var component in go.GetComponents<Component>() ) {
                 var fields = component.GetType().GetFields( BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic )
                     .Where( f => f.DeclaringType.Assembly != typeof( GameObject ).Assembly && !f.Name.Contains( "<" ) && Simple( f.FieldType ) )
                     .Select( f => f.Name + "=" + Text( f.GetValue( component ) ) );
-                Console.WriteLine( "  {0}: {1}", component.GetType().Name, string.Join( ", ", fields ) );
+                // The engine's own parts show their plain values (a light's intensity, a camera's far plane...).
+                var values = component is Transform ? Enumerable.Empty<string>() : component.GetType().GetProperties( BindingFlags.Instance | BindingFlags.Public )
+                    .Where( p => p.DeclaringType.Assembly == typeof( GameObject ).Assembly && p.GetIndexParameters().Length == 0 && Simple( p.PropertyType )
+                        && ( p.PropertyType.IsValueType || p.PropertyType == typeof( string ) && p.DeclaringType != typeof( UnityEngine.Object ) && p.DeclaringType != typeof( Component ) ) )
+                    .Select( p => p.Name + "=" + Text( p.GetValue( component ) ) );
+                Console.WriteLine( "  {0}: {1}", component.GetType().Name, string.Join( ", ", fields.Concat( values ) ) );
+                if ( component is Renderer renderer ) {
+                    foreach ( var material in renderer.sharedMaterials.Where( m => m != null ) ) {
+                        Console.WriteLine( "    material {0}: {1}", material.name, Values( material ) );
+                    }
+                }
             }
+        }
+
+        /// <summary>The values set on a material, read from the engine stand-in's keeping.</summary>
+        private static string Values ( Material material ) {
+            return string.Join( ", ", typeof( Material ).GetFields( BindingFlags.Instance | BindingFlags.NonPublic )
+                .Where( f => typeof( System.Collections.IDictionary ).IsAssignableFrom( f.FieldType ) )
+                .SelectMany( f => {
+                    var values = (System.Collections.IDictionary)f.GetValue( material );
+                    return values.Keys.Cast<object>().Select( k => f.Name + "." + k + "=" + Text( values[k] ) );
+                } ) );
         }
 
         private static bool Simple ( Type type ) {

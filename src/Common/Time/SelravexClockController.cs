@@ -37,7 +37,7 @@ namespace Common.Time {
         }
 
         public GlobalClock LevelClock {
-            // Null until a clock keyed "Level" was found in Awake.
+            // Throws unless a clock keyed "Level" was found in Awake.
             get { return clockSettings[4].GlobalClock; }
         }
 

@@ -19,13 +19,13 @@ namespace PelveTor.WW
 
         private GameObject weapons;
         private Animator anim;
-        private Animator swordAnim;
-        private Animator shieldAnim;
+        [SerializeField] private Animator swordAnim;
+        [SerializeField] private Animator shieldAnim;
 
         private GameObject shield;
-        private GameObject shieldBlocker;
+        [SerializeField] private GameObject shieldBlocker;
         private GameObject bracerBlocker;
-        private GameObject bracerSwordBlocker;
+        [SerializeField] private GameObject bracerSwordBlocker;
 
         private bool isBlocking;
 

@@ -56,6 +56,21 @@ namespace PelveTor.WW
             get { return currenthealth; }
         }
 
+        private void OnEnable()
+        {
+            playerNearCrystal += emptySubscribe;
+        }
+
+        private void OnDisable()
+        {
+            playerNearCrystal -= emptySubscribe;
+        }
+
+        private void emptySubscribe(bool b)
+        {
+            //So that the event can never have no subscribers
+        }
+
         // Use this for initialization
         private void Start()
         {

@@ -51,7 +51,7 @@ namespace PelveTor.WW {
 	        if(col.CompareTag("PlayerBody")) {
 	          // Damage is skipped only when the weapon overlaps a blocker and the player is
 	          // blocking too.
-	          if(!hitShield || !playerAttack.IsBlocking) {
+	          if(!hitShield || !Block.Instance.IsBlocking) {
 	            if(enemyMove.CurrentTarget == EnemyTarget.Player) {
 	            	if(enemyAttack.CanDamage) {
 		              	playerHealth.takeDamage(damage);

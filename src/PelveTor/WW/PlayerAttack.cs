@@ -166,7 +166,7 @@ namespace PelveTor.WW {
 		IEnumerator checkSurroundingAttackDelay () {
 			yield return timeline.WaitForSeconds(0.5f);
 
-			if(nearbyEnemies.Count != 0 && wwManagerRef.CurrentForm == PlayerForm.goddess) {
+			if(nearbyEnemies.Count != 0 && wwManagerRef.CurrentForm == PlayerForm.human) {
 				setAnimation(AnimTypes.Attack);
 			}
 		}
@@ -178,7 +178,7 @@ namespace PelveTor.WW {
 				if(!nearbyEnemies.Contains(col.gameObject)) {
 					nearbyEnemies.Add(col.gameObject);
 				}
-		        if(!dashRef.IsDashing && !isBlocking && !demiGoddessRef.IsTransforming && wwManagerRef.CurrentForm == PlayerForm.goddess) {
+		        if(!dashRef.IsDashing && !isBlocking && !demiGoddessRef.IsTransforming && wwManagerRef.CurrentForm == PlayerForm.human) {
 					setAnimation(AnimTypes.Attack);
 				}
 			}

@@ -36,10 +36,34 @@ namespace PelveTor.WW
 		void OnEnable ()
 		{
 			timeline = GetComponentInParent<Timeline>();
-
+			TapAction += emptySubscribe;
+			DoubleTapAction += emptySubscribe;
 		}
 
-		//part of the input API
+		void OnDisable ()
+		{
+			TapAction -= emptySubscribe;
+			DoubleTapAction -= emptySubscribe;
+		}
+
+		void emptySubscribe ()
+		{
+			//So that taps can never have no subscribers
+		}
+
+		// The headset's button is Mouse0.
+		void Update ()
+		{
+			if (Input.GetKeyDown(KeyCode.Mouse0))
+			{
+				checkTapStart();
+			}
+			if (Input.GetKeyUp(KeyCode.Mouse0))
+			{
+				checkTapStop();
+			}
+		}
+
 		void checkTapStart ()
 		{
 			// Each press restarts the hold timer; holding past holdTime turns the press into a
@@ -49,7 +73,6 @@ namespace PelveTor.WW
 			StartCoroutine(timer());
 		}
 
-		//part of the input API
 		void checkTapStop ()
 		{
 			tap = false;

@@ -22,8 +22,8 @@ namespace UnityEngine {
 
 namespace UnityEngine.Audio {
 
-    /// <summary>A mixer snapshot: nothing is mixed, so a transition is accepted and ends at once.</summary>
+    /// <summary>A mixer snapshot: nothing is mixed, so a transition ends at once; it is logged, as the mix is heard.</summary>
     public class AudioMixerSnapshot : Object {
-        public void TransitionTo( float timeToReach ) { }
+        public void TransitionTo( float timeToReach ) { Debug.Log( "Audio mixer snapshot " + name ); }
     }
 }

@@ -40,7 +40,8 @@ namespace UnityEngine {
             }
         }
 
-        public bool isActiveAndEnabled { get { return enabledFlag && gameObjectRef != null && gameObjectRef.activeInHierarchy; } }
+        /// <summary>True from just before OnEnable to just before OnDisable, so false in an Awake that runs first, as in the engine.</summary>
+        public bool isActiveAndEnabled { get { return live; } }
 
         internal override bool IsEnabledSelf { get { return enabledFlag; } }
     }

@@ -77,8 +77,11 @@ namespace UnityEngine {
         private static Component Create( Type type ) {
             ConstructorInfo ctor = type.GetConstructor( BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null );
             if ( ctor != null ) return (Component)ctor.Invoke( null );
-            // A script without a parameterless constructor: the engine skips its initialisers too.
-            return (Component)RuntimeHelpers.GetUninitializedObject( type );
+            // A script without a parameterless constructor: the engine skips its initialisers too, but not its own
+            // enabled flag.
+            Component c = (Component)RuntimeHelpers.GetUninitializedObject( type );
+            if ( c is Behaviour ) ( (Behaviour)c ).enabledFlag = true;
+            return c;
         }
 
         /// <summary>Awake once, then OnEnable if it is enabled.</summary>

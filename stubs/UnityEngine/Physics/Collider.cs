@@ -166,6 +166,9 @@ namespace UnityEngine {
             rb.AddForce( heading * ( motorTorque / radius ) );
             float brake = Mathf.Min( Mathf.Abs( along ), brakeTorque / radius / rb.mass * dt );
             if ( brake > 0f ) rb.velocity -= heading * ( brake * Mathf.Sign( along ) );
+            // Sideways grip: each wheel takes a quarter of the slide across its heading.
+            Vector3 side = Vector3.Cross( transform.up, heading ).normalized;
+            rb.velocity -= side * ( Vector3.Dot( rb.velocity, side ) * 0.25f );
             if ( steerAngle == 0f ) return;
             Vector3 offset = rb.transform.InverseTransformPoint( transform.TransformPoint( center ) );
             float wheelBase = Mathf.Max( Mathf.Abs( offset.z ) * 2f, 0.5f );

@@ -42,6 +42,7 @@ namespace Common.Scripts.Audio
                 // Saves the choice only when gm is assigned; MasterAudio is muted either way.
                 gm.ApplicationManager.PlayerPrefsManager.GetPreference("Belrarex.Mute", false).Value = true;
             }
+            audioPreference = true;
             MasterAudio.MuteEverything();
         }
 
@@ -52,6 +53,7 @@ namespace Common.Scripts.Audio
             {
                 gm.ApplicationManager.PlayerPrefsManager.GetPreference("Belrarex.Mute", false).Value = false;
             }
+            audioPreference = false;
 
             MasterAudio.UnmuteEverything();
         }
@@ -59,8 +61,7 @@ namespace Common.Scripts.Audio
          
         
         /// <summary>
-        /// Reflects the preference read in Awake; MuteAllSet and UnmuteAllSet do not update
-        /// audioPreference.
+        /// Reflects the last mute state applied.
         /// </summary>
         public void CheckMuteSettings()
         {
@@ -96,8 +97,7 @@ namespace Common.Scripts.Audio
             // Needs an ApplicationManager in the scene; without one the next line throws.
             applicationManager = FindObjectOfType<ApplicationManager>();
             initialBoot = applicationManager.PlayerPrefsManager.GetPreference("Belrarex.BootUp",false).Value;
-            // When Belrarex.BootUp is set, sound is unmuted and the saved mute choice is not read,
-            // so audioPreference stays false.
+            // When Belrarex.BootUp is set, sound is unmuted and the saved mute choice is not read.
             if (initialBoot)
             {
                 UnmuteAllSet();

@@ -85,8 +85,6 @@ namespace Lormeren.Car.Input
 
 		public void StartFiring()
 		{
-			// The float duration goes to an int parameter by name, so a fractional firingDuration
-			// can fail when the coroutine starts.
 			StartCoroutine("SwitchColliderOffEnumerator", firingDuration);
 
 			if (rayBasedProjectileLeft)
@@ -108,7 +106,7 @@ namespace Lormeren.Car.Input
 			}
 		}
 
-		private IEnumerator SwitchColliderOffEnumerator(int seconds)
+		private IEnumerator SwitchColliderOffEnumerator(float seconds)
 		{
 			var myInverter = true;
 			float startTime = 0;
@@ -144,7 +142,7 @@ namespace Lormeren.Car.Input
 			StartCoroutine("SwitchColliderOnEnumerator", firingCoolDown);
 		}
 
-		private IEnumerator SwitchColliderOnEnumerator(int seconds)
+		private IEnumerator SwitchColliderOnEnumerator(float seconds)
 		{
 			var myInverter = true;
 			float startTime = 0;

@@ -1,0 +1,279 @@
+using System;
+using Chronos;
+using Elralia;
+using Elralia.Boss;
+using Elralia.Environment;
+using Elralia.EventsSystem;
+using Elralia.FX;
+using Elralia.Player;
+using Example.Host;
+using LannoLor.Common;
+using UnityEngine;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
+using Xunit;
+
+namespace Selravex.Tests {
+
+    public class ElraliaTests : IDisposable {
+
+        private readonly EventsJunction.EventDelegate<BossAIPhaseGoalsEvent> onGoal;
+        private float goalTime = -1f;
+
+        public ElraliaTests () {
+            ElraliaGameManager.isDemoComplete = false;
+            onGoal = e => goalTime = UnityEngine.Object.FindObjectOfType<BossAI>().GetComponent<Timeline>().time;
+            EventsJunction.instance.AddListener( onGoal );
+        }
+
+        public void Dispose () {
+            EventsJunction.instance.RemoveListener( onGoal );
+        }
+
+        /// <summary>Loads the Elralia scene straight away: with no pre-level menu the game begins a frame later.</summary>
+        private static void StartGame ( params string[] commands ) {
+            Play.Start();
+            SceneManager.LoadScene( 3 );
+            Play.Do( "wait 0.1" );
+            Play.Do( commands );
+        }
+
+        private static PlayerControl Player {
+            get { return GameObject.Find( "AM_Character" ).GetComponent<PlayerControl>(); }
+        }
+
+        private static BossAI Boss {
+            get { return UnityEngine.Object.FindObjectOfType<BossAI>(); }
+        }
+
+        #region Jobs through the example's scene
+
+        [Fact]
+        public void DashingIntoBothWeakSpotsWinsWithTheEfficiencyOfTheChaseTime () {
+            Play.Start( "wait 1", "look LoginButton 2", "wait 1", "look ElraliaButton 2", "wait 2", "look GoButton 3", "wait 4",
+                "look WeakSpotA 30" );
+            Assert.Equal( 1, Boss.numberOfHitsOnBoss );
+            Assert.False( GameObject.Find( "WeakSpotA" ) );
+
+            Play.Do( "look WeakSpotB 40", "wait 15" );
+
+            Assert.Equal( 2, Boss.numberOfHitsOnBoss );
+            Assert.True( goalTime > 8f );
+            Assert.True( App.LastScore.Win );
+            Assert.Equal( (int)( ElraliaGameManager.worstCompletionTime / goalTime * 100 ), App.LastScore.EfficiencyValue );
+            Assert.True( GameObject.Find( "ElraLiaScore" ).transform.Find( "WinView" ).gameObject.activeSelf );
+
+            Play.Do( "look ScoreHomeButton 3", "wait 1" );
+            Assert.Equal( 0, Play.Scene );
+            Assert.Equal( Vector3.zero, GameObject.Find( "PlayerRig" ).transform.position );
+        }
+
+        [Fact]
+        public void SwimmingAwayUntilTheBossEscapesShowsTheFailView () {
+            StartGame( "head 180 0 0 27" );
+
+            Assert.False( App.LastScore.Win );
+            Assert.Equal( 0, App.LastScore.EfficiencyValue );
+            Assert.Equal( 0, Boss.numberOfHitsOnBoss );
+            var view = GameObject.Find( "ElraLiaScore" ).transform;
+            Assert.True( view.Find( "FailView" ).gameObject.activeSelf );
+            Assert.False( view.Find( "WinView" ).gameObject.activeSelf );
+        }
+
+        #endregion
+
+        #region Swimming, steering, charging and dashing
+
+        [Fact]
+        public void HeroSwimsWhereTheHeadLooksAndTurnsOnlyByRollPastTheDeadzone () {
+            StartGame( "head 0 0 0 1" );
+            var hero = Player.transform;
+            Assert.True( hero.position.z > 0f );
+            Assert.InRange( hero.position.x, -0.5f, 0.5f );
+
+            Play.Do( "head 0 0 10 1" );
+            Assert.Equal( 0f, hero.eulerAngles.y, 3 );
+
+            Play.Do( "head 0 0 30 1" );
+            var yaw = hero.eulerAngles.y;
+            Assert.InRange( yaw, 300f, 359f );
+            Assert.True( GameObject.Find( "PlayerRig" ).transform.rotation == hero.rotation );
+
+            Play.Do( "head 0 0 -30 2" );
+            Assert.InRange( hero.eulerAngles.y, 1f, 60f );
+        }
+
+        [Fact]
+        public void GazeOnAnOpenWeakSpotChargesItsClickDashesAndLookingAwayAborts () {
+            StartGame();
+            UnityEngine.Object.Destroy( GameObject.Find( "BossAttackTrigger" ) );
+            Play.Do( "wait 8.2" );
+            var hero = Player;
+            var spot = GameObject.Find( "WeakSpotA" );
+            Assert.True( spot.GetComponent<Collider>().enabled );
+            Boss.GetComponent<BossMovement>().enabled = false;
+
+            hero.transform.position = spot.transform.position + new Vector3( 0f, -10f, -95f );
+            Play.Do( "look WeakSpotA 0.2" );
+            Assert.True( hero.charging );
+            Play.Do( "head 60 0 0 0.1" );
+            Assert.False( hero.charging );
+
+            hero.transform.position = spot.transform.position + new Vector3( 0f, -10f, -95f );
+            Play.Do( "look WeakSpotA 0.1" );
+            spot.GetComponent<DashTarget>().OnPointerClick( null );
+            Assert.True( hero.dashing );
+            Assert.False( hero.charging );
+            Assert.False( Camera.main.GetComponent<UnityEngine.EventSystems.PhysicsRaycaster>().enabled );
+            Play.Do( "head 60 0 0 0.04" );
+            Assert.True( hero.dashing );
+
+            Play.Do( "look WeakSpotA 0.5" );
+            Assert.Equal( 1, Boss.numberOfHitsOnBoss );
+            Assert.False( hero.dashing );
+            Assert.False( spot.GetComponent<Collider>().enabled );
+            Play.Do( "wait 2.1" );
+            Assert.False( spot.activeSelf );
+        }
+
+        [Fact]
+        public void ClosedWeakSpotsTakeNoGazeBeforeEightSeconds () {
+            StartGame( "wait 1" );
+            var spot = GameObject.Find( "WeakSpotA" );
+            Assert.False( spot.GetComponent<Collider>().enabled );
+
+            Player.transform.position = spot.transform.position + new Vector3( 0f, -10f, -70f );
+            Play.Do( "look WeakSpotA 0.5" );
+            Assert.False( Player.charging );
+        }
+
+        [Fact]
+        public void BoostGateDashesTheHeroAndShowsTheBoostTrail () {
+            var boosts = 0;
+            EventsJunction.EventDelegate<BoostPlayerEvent> onBoost = e => boosts++;
+            EventsJunction.instance.AddListener( onBoost );
+            try {
+                StartGame();
+                var gate = GameObject.Find( "StartModule" ).transform.Find( "BoostGate" );
+                var hero = Player;
+                for ( var i = 0; i < 300 && boosts == 0; i++ ) Play.Do( "head 0 0 0 0.02" );
+                Assert.Equal( 1, boosts );
+                Assert.True( hero.transform.position.z > gate.position.z );
+                Assert.True( hero.dashing );
+                Assert.NotNull( GameObject.Find( "BoostFX" ) );
+
+                Play.Do( "head 0 0 0 3.5" );
+                Assert.False( hero.dashing );
+            } finally {
+                EventsJunction.instance.RemoveListener( onBoost );
+            }
+        }
+
+        [Fact]
+        public void HeadOnWallHitFadesOutAndPutsTheHeroBackOnItsLastSafeSpot () {
+            StartGame( "head 0 0 0 1.2" );
+            var hero = Player;
+            var safe = hero.GetComponent<PlayerResetController>();
+            var fader = hero.GetComponent<FullScreenFader>();
+            var fading = false;
+            for ( var i = 0; i < 200 && !fading; i++ ) {
+                Play.Do( "head 90 0 0 0.02" );
+                fading = fader.Fading;
+            }
+            Assert.True( fading );
+            Assert.True( hero.transform.position.x > Example.Scenes.Elralia.HalfWidth - 15f );
+            var saved = safe.lastSavedPosition;
+            Assert.True( saved.x < Example.Scenes.Elralia.HalfWidth - 15f );
+
+            Play.Do( "head 0 0 0 0.7" );
+            Assert.True( Vector3.Distance( saved, hero.transform.position ) < 1f );
+            Play.Do( "head 0 0 0 1" );
+            Assert.False( fader.Fading );
+        }
+
+        [Fact]
+        public void HazardOnTheDamageLayerIsKilledAndKnocksTheHeroBackWithARedFog () {
+            StartGame( "head 0 0 0 1" );
+            var hero = Player;
+            var spawner = Boss.GetComponent<BossAttack>().phaseTwoProjectileSpawners[0];
+            spawner.transform.position = hero.transform.position + new Vector3( 0f, 0f, 30f );
+            spawner.randomSpawnOffset = Vector3.zero;
+            spawner.spawn();
+            var projectile = GameObject.Find( "BossProjectile(Clone)" );
+
+            Play.Do( "head 0 0 0 0.3" );
+
+            Assert.True( Scene.Get<bool>( hero, "knockedBack" ) );
+            Assert.False( projectile.GetComponent<Collider>().enabled );
+            Assert.True( RenderSettings.fogColor.r > RenderSettings.fogColor.g );
+        }
+
+        #endregion
+
+        #region Boss, level and hazards
+
+        [Fact]
+        public void OneHitByTheNinetySecondTimeoutHalvesTheEfficiency () {
+            StartGame();
+            Scene.Set( Boss, "maxGameTime", 2f );
+            GameObject.Find( "WeakSpotA" ).GetComponent<BossHitWeak>().Hit();
+            Assert.Equal( 1, Boss.numberOfHitsOnBoss );
+
+            Play.Do( "wait 2" );
+
+            Assert.True( goalTime >= 2f );
+            var score = UnityEngine.Object.FindObjectOfType<ElraliaGameManager>().GetScore<Common.Scripts.Game.SelravexScore>();
+            Assert.Equal( (int)( ElraliaGameManager.worstCompletionTime / goalTime * 100 * 0.5f ), score.EfficiencyValue );
+            Assert.Equal( 2, GameObject.Find( "AM_LevelController" ).GetComponent<LevelController>().phase );
+        }
+
+        [Fact]
+        public void LevelBuilderStreamsSnappedLinkedModulesAheadAndPoolsThoseLeftBehind () {
+            StartGame( "head 0 0 0 25" );
+            var builder = UnityEngine.Object.FindObjectOfType<LevelBuilder>();
+            var modules = builder.currentModules;
+            Assert.Equal( 4, modules.Length );
+            for ( var i = 1; i < modules.Length; i++ ) {
+                Assert.True( Vector3.Distance( modules[i - 1].exitSnap.position, modules[i].entrySnap.position ) < 0.01f );
+                Assert.Same( modules[i].entryWaypoint, modules[i - 1].exitWaypoint.nextWaypoint );
+            }
+            // The first pooled module was left behind, killed and spawned again ahead: four instances serve them all.
+            var start = GameObject.Find( "StartModule" ).GetComponent<LevelModule>();
+            Assert.True( modules[0].entrySnap.position.z > start.exitSnap.position.z + 1f );
+            Assert.Equal( modules.Length, GameObject.Find( "TunnelModules" ).transform.childCount );
+            var hero = Player.transform.position.z;
+            Assert.InRange( hero, modules[0].entrySnap.position.z, modules[modules.Length - 2].exitSnap.position.z );
+            Assert.True( Boss.transform.position.z > hero );
+        }
+
+        [Fact]
+        public void RamStunsTheBossForItsTimeAndAStunDuringAStunIsDropped () {
+            StartGame( "wait 1" );
+            var ram = new GameObject( "Ram" ).AddComponent<ObstacleRam>();
+            ram.timerForStun = 1f;
+            var movement = Boss.GetComponent<BossMovement>();
+
+            ram.PlayerStunsBoss();
+            Assert.True( Scene.Get<bool>( movement, "bossIsStunned" ) );
+            Assert.Equal( 200f, movement.targetDistance );
+
+            Play.Do( "wait 0.5" );
+            ram.PlayerStunsBoss();
+            Play.Do( "wait 0.6" );
+            Assert.False( Scene.Get<bool>( movement, "bossIsStunned" ) );
+        }
+
+        [Fact]
+        public void BossSwimmingThroughTheAttackTriggerSendsHomingFishFromThePool () {
+            StartGame( "head 0 0 0 4" );
+            Assert.NotNull( GameObject.Find( "HomingFish(Clone)" ) );
+            Assert.Null( GameObject.Find( "BossAttackTrigger" ) );
+        }
+
+        [Fact]
+        public void RaisingNoEventThrows () {
+            Assert.Throws<ArgumentException>( () => EventsJunction.instance.Raise<GameBeginEvent>( null ) );
+        }
+
+        #endregion
+    }
+}
