@@ -100,6 +100,7 @@ namespace Example.Scenes {
                 var table = Scene.Get<object>( scene.Add<CarAiSpeedModifierProperties>( rival.gameObject ), "locationData" );
                 for ( var z = 0; z < zones.Length; z++ ) {
                     // In front of the player a rival eases off, behind it pushes on, never past the player's top speed.
+                    // The table's rows are made here: its own initialiser made the table, so the rows were not filled.
                     var entry = Scene.Get<object>( table, zones[z].ToString() );
                     if ( entry == null ) {
                         entry = System.Activator.CreateInstance( table.GetType().GetField( zones[z].ToString(), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic ).FieldType, true );

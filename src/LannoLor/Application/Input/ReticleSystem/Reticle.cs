@@ -131,22 +131,21 @@ namespace LannoLor.Application.Input.ReticleSystem {
         }
 
         private void RunDwell () {
+            var clicked = Handler<IPointerClickHandler>( Target );
+            if ( clicked == null ) return;
+            var autoTrigger = clicked.GetComponent<ICustomAutoTrigger>();
             if ( state == State.Triggered ) {
-                var autoTrigger = Target.GetComponent<ICustomAutoTrigger>();
                 if ( autoTrigger == null || resetTimer > 0f ) return;
                 dwellTimer = 0f;
                 SetState( State.Over );
             }
-            var clicked = Handler<IPointerClickHandler>( Target );
-            if ( clicked == null ) return;
             var customDwellTime = clicked.GetComponent<ICustomDwellTime>();
             var dwellTime = customDwellTime != null ? customDwellTime.CustomDwellTime : defaultDwellTime;
             if ( dwellTimer < dwellTime ) return;
 
             SetState( State.Triggered );
-            var resetSource = clicked.GetComponent<ICustomAutoTrigger>();
-            resetTimer = resetSource != null ? resetSource.ResetDelay : 0f;
-            Send<IPointerClickHandler>( clicked, ( handler, data ) => handler.OnPointerClick( data ) );
+            resetTimer = autoTrigger != null ? autoTrigger.ResetDelay : 0f;
+            Send<IPointerClickHandler>( Target, ( handler, data ) => handler.OnPointerClick( data ) );
             dwellComplete.Invoke();
         }
 
