@@ -201,7 +201,7 @@ namespace Selravex.Tests {
             Play.Start( ToTheSwarm );
             var swarms = DroneSwarmManager.Instance;
             Assert.Single( swarms.ActiveGroups );
-            var log = Capture( () => {
+            var log = Play.Logged( () => {
                 var target = swarms.DefinedGroups[1].Target;
                 swarms.DefinedGroups[1].Target = null;
                 swarms.ActivateGroup( 1 );
@@ -338,17 +338,6 @@ namespace Selravex.Tests {
             return go;
         }
 
-        private static string Capture ( Action action ) {
-            var out0 = Console.Out;
-            var text = new StringWriter();
-            Console.SetOut( text );
-            try {
-                action();
-            } finally {
-                Console.SetOut( out0 );
-            }
-            return text.ToString();
-        }
 
         #endregion
     }

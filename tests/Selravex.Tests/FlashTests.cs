@@ -111,7 +111,7 @@ namespace Selravex.Tests {
         public void WithoutFloorBelowTheRunnerLogsItAndKeepsRunning () {
             Load();
             Play.Do( "wait 0.5" );
-            var log = Logged( () => {
+            var log = Play.Logged( () => {
                 Controller.ResetFlash( -100f );
                 Play.Do( "wait 0.5" );
             } );
@@ -191,7 +191,7 @@ namespace Selravex.Tests {
             go.AddComponent<InteractionEvents>();
             go.AddComponent<FlashEvent>();
 
-            var log = Logged( () => go.SetActive( true ) );
+            var log = Play.Logged( () => go.SetActive( true ) );
             Play.Do( "wait 1.5" );
 
             Assert.Contains( "LooseObstacle :: Missing FlashManager", log );
@@ -212,7 +212,7 @@ namespace Selravex.Tests {
             var surge = GameObject.Find( "Surge" ).GetComponent<SurgeController>();
             Scene.Set( surge, "waypoints", new List<SphereCollider>() );
 
-            var log = Logged( () => Play.Do( "wait 0.5" ) );
+            var log = Play.Logged( () => Play.Do( "wait 0.5" ) );
 
             Assert.Contains( "Waypoints are empty Surge", log );
             Assert.False( surge.enabled );
@@ -302,17 +302,6 @@ namespace Selravex.Tests {
             return source;
         }
 
-        private static string Logged ( Action action ) {
-            var was = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut( log );
-            try {
-                action();
-            } finally {
-                Console.SetOut( was );
-            }
-            return log.ToString();
-        }
 
         #endregion
     }

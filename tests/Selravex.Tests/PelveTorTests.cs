@@ -94,7 +94,7 @@ namespace Selravex.Tests {
             var health = PlayerHealth.Instance;
             var shield = GameObject.Find( "Weapons" ).transform.Find( "ShieldBlocker" ).gameObject;
 
-            var log = Logged( () => Play.Do( "key Mouse0", "wait 0.5" ) );
+            var log = Play.Logged( () => Play.Do( "key Mouse0", "wait 0.5" ) );
             Assert.DoesNotContain( "Exception", log );
             Assert.False( Block.Instance.IsBlocking );
 
@@ -232,7 +232,7 @@ namespace Selravex.Tests {
             var crystal = GameObject.Find( "Crystal" ).transform.position;
             Dash.Instance.transform.position = crystal + new Vector3( 0f, 0f, -1f );
 
-            var log = Logged( () => Play.Do( "wait 0.5" ) );
+            var log = Play.Logged( () => Play.Do( "wait 0.5" ) );
             Assert.DoesNotContain( "Exception", log );
 
             Spawn( crystal + new Vector3( 0f, 0f, 1f ) );
@@ -287,17 +287,6 @@ namespace Selravex.Tests {
             return SpawnManager.Instance.enemyPool.Spawn( position, Quaternion.identity );
         }
 
-        private static string Logged ( Action action ) {
-            var log = new StringWriter();
-            var was = Console.Out;
-            Console.SetOut( log );
-            try {
-                action();
-            } finally {
-                Console.SetOut( was );
-            }
-            return log.ToString();
-        }
 
         #endregion
     }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Reflection;
 using Example.Host;
 using UnityEngine;
@@ -20,6 +22,19 @@ namespace Selravex.Tests {
 
         public static void Do ( params string[] commands ) {
             foreach ( var command in commands ) Player.Do( command );
+        }
+
+        /// <summary>What the code logs while the action runs.</summary>
+        public static string Logged ( Action action ) {
+            var was = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut( log );
+            try {
+                action();
+            } finally {
+                Console.SetOut( was );
+            }
+            return log.ToString();
         }
 
         public static int Scene {

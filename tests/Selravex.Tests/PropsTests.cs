@@ -18,7 +18,7 @@ namespace Selravex.Tests {
 
         [Fact]
         public void EffectsChangeTheirMaterialsLinesAndLightOverTime () {
-            var log = Logged( () => Play.Start( "wait 1" ) );
+            var log = Play.Logged( () => Play.Start( "wait 1" ) );
 
             Assert.Equal( 0.5f, Material( "ScrollingSparks" ).GetTextureOffset( "_MainTex" ).x, 3 );
             Assert.Equal( 0.25f, Material( "ScrollingPanel" ).GetTextureOffset( "_MainTex" ).y, 3 );
@@ -43,7 +43,7 @@ namespace Selravex.Tests {
             Assert.NotNull( GameObject.Find( "Grid" ).GetComponent<MeshFilter>().mesh );
 
             // The grid fades cell by cell (20 corners, 0.1 s each), then goes.
-            log += Logged( () => Play.Do( "wait 1.5" ) );
+            log += Play.Logged( () => Play.Do( "wait 1.5" ) );
             Assert.Null( GameObject.Find( "Grid" ) );
             Assert.DoesNotContain( "Exception", log );
             Assert.DoesNotContain( "Error", log );
@@ -89,7 +89,7 @@ namespace Selravex.Tests {
 
         [Fact]
         public void GazeButtonTogglesTheDoorOpensTheLinkAndPutsTheTrailAway () {
-            var log = Logged( () => Play.Start( "wait 1", "look PropsButton 2" ) );
+            var log = Play.Logged( () => Play.Start( "wait 1", "look PropsButton 2" ) );
 
             Assert.True( GameObject.Find( "Door" ).GetComponent<Animator>().GetBool( "Open" ) );
             Assert.Contains( "OpenURL https://example.com/credits", log );
@@ -179,7 +179,7 @@ namespace Selravex.Tests {
         [Fact]
         public void PropsWithoutTheirPartsLogTheirErrors () {
             Engine.Reset();
-            var log = Logged( () => {
+            var log = Play.Logged( () => {
                 var loose = new GameObject( "Loose" );
                 loose.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material( (Shader)null ) };
                 loose.AddComponent<ScrollUV>();
@@ -201,7 +201,7 @@ namespace Selravex.Tests {
         [Fact]
         public void LifetimeHelpersOnTheirEdges () {
             Engine.Reset();
-            var log = Logged( () => {
+            var log = Play.Logged( () => {
                 // No particle system: never destroyed.
                 new GameObject( "Smoke" ).AddComponent<ParticleDestroyer>();
                 // A Rigidbody on the object itself: it turns itself off.
@@ -259,7 +259,7 @@ namespace Selravex.Tests {
             var turret = new GameObject( "Idle" );
             turret.transform.SetParent( root.transform );
             turret.transform.rotation = Quaternion.Euler( 0f, 30f, 0f );
-            var log = Logged( () => {
+            var log = Play.Logged( () => {
                 turret.AddComponent<RotateTowardsTarget>();
                 Engine.Run( 0.5f );
             } );
@@ -273,7 +273,7 @@ namespace Selravex.Tests {
             Engine.Reset();
             var first = new GameObject( "First" ).AddComponent<Probe>();
             GameObject second = null;
-            var log = Logged( () => second = new GameObject( "Second" ).AddComponent<Probe>().gameObject );
+            var log = Play.Logged( () => second = new GameObject( "Second" ).AddComponent<Probe>().gameObject );
 
             Assert.Contains( "Error: Trying to instantiate a second instance of singleton class Probe", log );
             Assert.Same( first, Probe.Instance );
@@ -326,17 +326,6 @@ namespace Selravex.Tests {
             return log.Split( '\n' ).Count( l => l.Contains( text ) );
         }
 
-        private static string Logged ( Action action ) {
-            var was = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut( log );
-            try {
-                action();
-            } finally {
-                Console.SetOut( was );
-            }
-            return log.ToString();
-        }
 
         #endregion
     }

@@ -278,20 +278,15 @@ namespace Selravex.Tests {
 
         [Fact]
         public void TheLoadingMenuPicksTheMixerSnapshotFromTheSavedMuteAndKeepsOneListener () {
-            var log = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut( log );
-            try {
+            var log = Play.Logged( () => {
                 Engine.Reset();
                 PlayerPrefs.SetInt( "Belrarex.Mute", 1 );
                 typeof( BelraRex.BelraRexManager ).GetField( "loggedIn", BindingFlags.Static | BindingFlags.NonPublic ).SetValue( null, false );
                 App.Start();
                 Play.Do( "wait 0.1" );
-            } finally {
-                Console.SetOut( console );
-            }
-            Assert.Contains( "Audio mixer snapshot Muted", log.ToString() );
-            Assert.DoesNotContain( "NotMuted", log.ToString() );
+            } );
+            Assert.Contains( "Audio mixer snapshot Muted", log );
+            Assert.DoesNotContain( "NotMuted", log );
             var listener = GameObject.Find( "LoadingMenu" ).GetComponent<AudioListener>();
             Assert.True( listener.enabled );
 
@@ -380,20 +375,15 @@ namespace Selravex.Tests {
             Assert.Throws<NullReferenceException>( () => slowMotion.Execute() );
 
             // A clock key the controller doesn't know is reported and leaves its slot empty: no level clock.
-            var log = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut( log );
-            SelravexClockController controller;
-            try {
+            SelravexClockController controller = null;
+            var log = Play.Logged( () => {
                 var go = new GameObject( "OtherTime" );
                 go.SetActive( false );
                 go.AddComponent<GlobalClock>().key = "Slow";
                 controller = go.AddComponent<SelravexClockController>();
                 go.SetActive( true );
-            } finally {
-                Console.SetOut( console );
-            }
-            Assert.Contains( "Failed to find the matching ClockID for the key Slow", log.ToString() );
+            } );
+            Assert.Contains( "Failed to find the matching ClockID for the key Slow", log );
             Assert.Throws<NullReferenceException>( () => controller.LevelClock );
         }
     }
