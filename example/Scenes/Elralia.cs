@@ -352,7 +352,8 @@ namespace Example.Scenes {
             private void Start () {
                 menus = new[] { GameObject.Find( "ScoringMenu" ).transform, GameObject.Find( "PauseMenu" ).transform };
                 offsets = new Vector3[menus.Length];
-                for ( var i = 0; i < menus.Length; i++ ) offsets[i] = rig.InverseTransformPoint( menus[i].position );
+                // Their places in front of the rig as it came, at the origin, before Awake took it to the hero.
+                for ( var i = 0; i < menus.Length; i++ ) offsets[i] = menus[i].position;
             }
 
             private void LateUpdate () {

@@ -103,6 +103,19 @@ namespace Selravex.Tests {
         }
 
         [Fact]
+        public void PausingMidSwimStopsHeroBossAndWorldGazeUntilTheGazedResume () {
+            StartGame( "wait 2", "look PauseButton 2" );
+            var raycaster = Camera.main.GetComponent<UnityEngine.EventSystems.PhysicsRaycaster>();
+            Behaviour[] stopped = { Player, Boss.GetComponent<BossMovement>(), Boss, raycaster };
+            Assert.True( GameObject.Find( "ResumeButton" ) );
+            Assert.All( stopped, b => Assert.False( b.enabled ) );
+
+            Play.Do( "look ResumeButton 2" );
+            Assert.False( GameObject.Find( "PausePanel" ) );
+            Assert.All( stopped, b => Assert.True( b.enabled ) );
+        }
+
+        [Fact]
         public void GazeOnAnOpenWeakSpotChargesItsClickDashesAndLookingAwayAborts () {
             StartGame();
             UnityEngine.Object.Destroy( GameObject.Find( "BossAttackTrigger" ) );

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace LannoLor.Application.Input.ReticleSystem {
 
@@ -102,16 +103,18 @@ namespace LannoLor.Application.Input.ReticleSystem {
 
         /// <summary>
         /// The nearest collider along the main camera's forward ray, or null while the camera has
-        /// no enabled PhysicsRaycaster.
+        /// no PhysicsRaycaster. While the raycaster is off, only the menus' UI (a Selectable) is
+        /// still gazed, as the engine's UI raycasting goes on without it.
         /// </summary>
         private GameObject Cast () {
             var view = Camera.main;
             var raycaster = view.GetComponent<PhysicsRaycaster>();
-            if ( raycaster == null || !raycaster.isActiveAndEnabled ) return null;
+            if ( raycaster == null ) return null;
             RaycastHit hit;
             var ray = new Ray( view.transform.position, view.transform.forward );
             if ( !Physics.Raycast( ray, out hit, maxDistance ) ) return null;
-            return hit.collider.gameObject;
+            var target = hit.collider.gameObject;
+            return raycaster.isActiveAndEnabled || target.GetComponentInParent<Selectable>() != null ? target : null;
         }
 
         /// <summary>
