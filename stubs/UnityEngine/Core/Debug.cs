@@ -5,8 +5,6 @@ namespace UnityEngine {
 
     public static class Debug {
         public static void Log( object message ) { Console.WriteLine( Text( message ) ); }
-        public static void LogFormat( string format, params object[] args ) { Log( string.Format( format, args ) ); }
-        public static void LogWarning( object message ) { Console.WriteLine( "Warning: " + Text( message ) ); }
         public static void LogError( object message ) { Console.WriteLine( "Error: " + Text( message ) ); }
         public static void LogErrorFormat( string format, params object[] args ) { LogError( string.Format( format, args ) ); }
         public static void LogException( Exception exception ) { Console.WriteLine( "Exception: " + exception ); }

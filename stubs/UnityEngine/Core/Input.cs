@@ -14,7 +14,6 @@ namespace UnityEngine {
             else wanted.Remove( key );
         }
 
-        public static bool GetKey( KeyCode key ) { return now.Contains( key ); }
         public static bool GetKeyDown( KeyCode key ) { return now.Contains( key ) && !before.Contains( key ); }
         public static bool GetKeyUp( KeyCode key ) { return !now.Contains( key ) && before.Contains( key ); }
 

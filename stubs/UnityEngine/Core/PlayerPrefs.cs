@@ -18,7 +18,7 @@ namespace UnityEngine {
                 if ( !File.Exists( FilePath ) ) return values;
                 foreach ( string line in File.ReadAllLines( FilePath ) ) {
                     int tab = line.IndexOf( '\t' );
-                    if ( tab > 0 ) values[Unescape( line.Substring( 0, tab ) )] = Unescape( line.Substring( tab + 1 ) );
+                    if ( tab > 0 ) values[line.Substring( 0, tab )] = line.Substring( tab + 1 );
                 }
                 return values;
             }
@@ -38,19 +38,8 @@ namespace UnityEngine {
             return Values.TryGetValue( key, out s ) && float.TryParse( s, NumberStyles.Float, CultureInfo.InvariantCulture, out v ) ? v : defaultValue;
         }
 
-        public static string GetString( string key, string defaultValue = "" ) {
-            string s;
-            return Values.TryGetValue( key, out s ) ? s : defaultValue;
-        }
-
         public static void SetInt( string key, int value ) { Set( key, value.ToString( CultureInfo.InvariantCulture ) ); }
         public static void SetFloat( string key, float value ) { Set( key, value.ToString( "R", CultureInfo.InvariantCulture ) ); }
-        public static void SetString( string key, string value ) { Set( key, value ?? "" ); }
-
-        public static void DeleteKey( string key ) {
-            Values.Remove( key );
-            Save();
-        }
 
         public static void DeleteAll() {
             values = new Dictionary<string, string>();
@@ -59,25 +48,13 @@ namespace UnityEngine {
 
         public static void Save() {
             List<string> lines = new List<string>();
-            foreach ( KeyValuePair<string, string> kv in Values ) lines.Add( Escape( kv.Key ) + "\t" + Escape( kv.Value ) );
+            foreach ( KeyValuePair<string, string> kv in Values ) lines.Add( kv.Key + "\t" + kv.Value );
             File.WriteAllLines( FilePath, lines );
         }
 
         private static void Set( string key, string value ) {
             Values[key] = value;
             Save();
-        }
-
-        private static string Escape( string s ) { return s.Replace( "\\", "\\\\" ).Replace( "\t", "\\t" ).Replace( "\n", "\\n" ); }
-
-        private static string Unescape( string s ) {
-            System.Text.StringBuilder b = new System.Text.StringBuilder();
-            for ( int i = 0; i < s.Length; i++ ) {
-                if ( s[i] != '\\' || i + 1 == s.Length ) { b.Append( s[i] ); continue; }
-                char n = s[++i];
-                b.Append( n == 't' ? '\t' : n == 'n' ? '\n' : n );
-            }
-            return b.ToString();
         }
     }
 }

@@ -77,7 +77,6 @@ namespace UnityEngine {
         }
 
         public Vector3 TransformDirection( Vector3 direction ) { return rotation * direction; }
-        public Vector3 InverseTransformDirection( Vector3 direction ) { return Quaternion.Inverse( rotation ) * direction; }
 
         private static float Div( float a, float b ) { return b == 0f ? 0f : a / b; }
 
@@ -91,12 +90,6 @@ namespace UnityEngine {
         public void Rotate( Vector3 eulers ) { localRot = localRot * Quaternion.Euler( eulers ); }
         public void Rotate( float xAngle, float yAngle, float zAngle ) { Rotate( new Vector3( xAngle, yAngle, zAngle ) ); }
         public void Rotate( Vector3 axis, float angle ) { localRot = localRot * Quaternion.AngleAxis( angle, axis ); }
-
-        public void RotateAround( Vector3 point, Vector3 axis, float angle ) {
-            Quaternion q = Quaternion.AngleAxis( angle, axis );
-            position = point + q * ( position - point );
-            rotation = q * rotation;
-        }
 
         public void LookAt( Vector3 worldPosition ) { LookAt( worldPosition, Vector3.up ); }
 

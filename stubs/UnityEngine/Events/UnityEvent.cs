@@ -16,8 +16,6 @@ namespace UnityEngine.Events {
         internal void Add( Delegate call ) { listeners.Add( call ); }
         internal void Remove( Delegate call ) { listeners.RemoveAll( d => d.Equals( call ) ); }
 
-        public void RemoveAllListeners() { listeners.Clear(); }
-
         internal void Raise( Action<Delegate> call ) {
             foreach ( Delegate d in listeners.ToArray() ) {
                 try {

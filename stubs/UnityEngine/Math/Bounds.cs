@@ -1,5 +1,4 @@
 // Stand-in for the engine (UnityEngine): a plain axis-aligned box (center and extents).
-using System;
 using System.Globalization;
 
 namespace UnityEngine {
@@ -37,31 +36,6 @@ namespace UnityEngine {
             Vector3 lo = min, hi = max, blo = bounds.min, bhi = bounds.max;
             return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
         }
-
-        /// <summary>True when the ray meets the box; distance is where it enters (0 when it starts inside).</summary>
-        public bool IntersectRay( Ray ray, out float distance ) {
-            float tMin = 0f, tMax = float.PositiveInfinity;
-            Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
-            for ( int i = 0; i < 3; i++ ) {
-                float oi = i == 0 ? o.x : i == 1 ? o.y : o.z;
-                float di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-                float loi = i == 0 ? lo.x : i == 1 ? lo.y : lo.z;
-                float hii = i == 0 ? hi.x : i == 1 ? hi.y : hi.z;
-                if ( Math.Abs( di ) < 1e-12f ) {
-                    if ( oi < loi || oi > hii ) { distance = 0f; return false; }
-                    continue;
-                }
-                float t1 = ( loi - oi ) / di, t2 = ( hii - oi ) / di;
-                if ( t1 > t2 ) { float tmp = t1; t1 = t2; t2 = tmp; }
-                tMin = Math.Max( tMin, t1 );
-                tMax = Math.Min( tMax, t2 );
-                if ( tMin > tMax ) { distance = 0f; return false; }
-            }
-            distance = tMin;
-            return true;
-        }
-
-        public Vector3 ClosestPoint( Vector3 point ) { return Vector3.Max( min, Vector3.Min( max, point ) ); }
 
         public override string ToString() {
             return string.Format( CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents );

@@ -21,10 +21,8 @@ namespace UnityEngine {
         public static float Log( float f ) { return (float)Math.Log( f ); }
         public static float Sign( float f ) { return f >= 0f ? 1f : -1f; }
         public static float Floor( float f ) { return (float)Math.Floor( f ); }
-        public static float Ceil( float f ) { return (float)Math.Ceiling( f ); }
         public static float Round( float f ) { return (float)Math.Round( f ); }
         public static int FloorToInt( float f ) { return (int)Math.Floor( f ); }
-        public static int CeilToInt( float f ) { return (int)Math.Ceiling( f ); }
         public static int RoundToInt( float f ) { return (int)Math.Round( f ); }
 
         public static float Min( float a, float b ) { return a < b ? a : b; }
@@ -85,10 +83,6 @@ namespace UnityEngine {
             float delta = Repeat( target - current, 360f );
             if ( delta > 180f ) delta -= 360f;
             return delta;
-        }
-
-        public static bool Approximately( float a, float b ) {
-            return Abs( b - a ) < Max( 1e-6f * Max( Abs( a ), Abs( b ) ), float.Epsilon * 8f );
         }
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine {
             m_Distance = -Vector3.Dot( m_Normal, inPoint );
         }
 
-        public float GetDistanceToPoint( Vector3 point ) { return Vector3.Dot( m_Normal, point ) + m_Distance; }
-
         /// <summary>True when the ray meets the plane in front of its origin; enter is the distance along the ray
         /// (negative when the plane is behind, 0 when parallel).</summary>
         public bool Raycast( Ray ray, out float enter ) {

@@ -68,12 +68,6 @@ namespace UnityEngine {
             return -2f * Dot( inNormal, inDirection ) * inNormal + inDirection;
         }
 
-        public static Vector3 ProjectOnPlane( Vector3 vector, Vector3 planeNormal ) {
-            float sqr = planeNormal.sqrMagnitude;
-            if ( sqr < float.Epsilon ) return vector;
-            return vector - planeNormal * ( Dot( vector, planeNormal ) / sqr );
-        }
-
         /// <summary>Turns the direction of a toward b and moves its length linearly.</summary>
         public static Vector3 Slerp( Vector3 a, Vector3 b, float t ) {
             t = Mathf.Clamp01( t );

@@ -25,17 +25,6 @@ namespace UnityEngine {
             return -1;
         }
 
-        public static string LayerToName( int layer ) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
-
-        public static int GetMask( params string[] layerNames ) {
-            int m = 0;
-            foreach ( string n in layerNames ) {
-                int layer = NameToLayer( n );
-                if ( layer >= 0 ) m |= 1 << layer;
-            }
-            return m;
-        }
-
         private static void Builtin() {
             names[0] = "Default";
             names[1] = "TransparentFX";

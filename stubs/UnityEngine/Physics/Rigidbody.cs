@@ -50,7 +50,6 @@ namespace UnityEngine {
             set { transform.rotation = value; }
         }
 
-        public void MovePosition( Vector3 position ) { transform.position = position; }
         public void MoveRotation( Quaternion rot ) { transform.rotation = rot; }
 
         public void AddForce( Vector3 force, ForceMode mode = ForceMode.Force ) {
