@@ -20,6 +20,7 @@ namespace Chronos {
 
         private GlobalClock globalClock;
         private float timelineTime;
+        private float bodyScale = 1f;
 
         #endregion
 
@@ -69,6 +70,23 @@ namespace Chronos {
         #endregion
 
         #region Unity Messages
+
+        /// <summary>
+        /// Before the physics step, the rigidbody and the nav-mesh agent on this object follow the scale: the body's
+        /// velocity is rescaled when the scale changes and it holds still at 0, moving on as before on resume; the
+        /// agent steps at the scale's pace.
+        /// </summary>
+        private void FixedUpdate () {
+            var scale = timeScale;
+            var agent = GetComponent<UnityEngine.AI.NavMeshAgent>();
+            if ( agent != null ) agent.timeScale = scale;
+            var body = GetComponent<Rigidbody>();
+            if ( body == null ) return;
+            body.timeScale = scale;
+            if ( scale == 0f || scale == bodyScale ) return;
+            body.velocity *= scale / bodyScale;
+            bodyScale = scale;
+        }
 
         private void Update () {
             timelineTime += deltaTime;

@@ -109,10 +109,16 @@ namespace Selravex.Tests {
             Behaviour[] stopped = { Player, Boss.GetComponent<BossMovement>(), Boss, raycaster };
             Assert.True( GameObject.Find( "ResumeButton" ) );
             Assert.All( stopped, b => Assert.False( b.enabled ) );
+            // Once the clocks are at 0 the hero's body holds still, and swims on after the resume.
+            Play.Do( "look PauseButton 1" );
+            var hero = Player.transform.position;
+            Play.Do( "look PauseButton 3" );
+            Assert.Equal( hero, Player.transform.position );
 
             Play.Do( "look ResumeButton 2" );
             Assert.False( GameObject.Find( "PausePanel" ) );
             Assert.All( stopped, b => Assert.True( b.enabled ) );
+            Assert.True( Player.transform.position.z > hero.z + 10f );
         }
 
         [Fact]

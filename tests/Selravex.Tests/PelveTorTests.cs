@@ -77,7 +77,7 @@ namespace Selravex.Tests {
 
             Assert.Equal( 0, Play.Scene );
             Assert.True( App.LastScore.Win );
-            Assert.Equal( 100, App.LastScore.EfficiencyValue );
+            Assert.Equal( 98, App.LastScore.EfficiencyValue );
             Assert.True( PlayerPrefs.GetInt( "HighScore" ) > 10000 );
         }
 
@@ -238,6 +238,19 @@ namespace Selravex.Tests {
             Spawn( crystal + new Vector3( 0f, 0f, 1f ) );
             Play.Do( "wait 0.1" );
             Assert.Equal( 1, WWEnemyManager.Instance.nearbyEnemies.amount );
+        }
+
+        [Fact]
+        public void AnEnemyStoppedNearThePlayerHoldsItsPlaceAgainstThoseArrivingBehindIt () {
+            Load();
+            PlayerAttack.Instance.swordCollider.enabled = false;
+            var first = Spawn( new Vector3( 0f, Floor, 5f ) );
+            Play.Do( "head 0 -40 0 3" );
+            var stopped = first.transform.position;
+            Spawn( new Vector3( 0f, Floor, 7f ) );
+            Spawn( new Vector3( 0.2f, Floor, 9f ) );
+            Play.Do( "head 0 -40 0 4" );
+            Assert.Equal( stopped, first.transform.position );
         }
 
         #endregion

@@ -1,9 +1,12 @@
 // Stand-in for the engine (UnityEngine.AI): a plain agent that walks straight (level) toward its destination.
 namespace UnityEngine.AI {
 
-    /// <summary>Each frame, while enabled and not stopped, moves its transform on the level plane toward the destination at speed.</summary>
+    /// <summary>Each frame, while enabled and not stopped, moves its transform on the level plane toward the destination at speed (times its timeline's scale).</summary>
     public sealed class NavMeshAgent : Behaviour {
         private bool hasPath;
+
+        /// <summary>Set by a Chronos Timeline on the agent's object: the agent steps at its pace.</summary>
+        internal float timeScale = 1f;
 
         public float speed { get; set; } = 3.5f;
         public float stoppingDistance { get; set; }
@@ -26,10 +29,11 @@ namespace UnityEngine.AI {
 
         private void Update() {
             velocity = Vector3.zero;
-            if ( !hasPath || isStopped || Time.deltaTime <= 0f ) return;
+            float dt = Time.deltaTime * timeScale;
+            if ( !hasPath || isStopped || dt <= 0f ) return;
             float left = remainingDistance - stoppingDistance;
             if ( left <= 0f ) return;
-            Vector3 step = Level( destination - transform.position ).normalized * Mathf.Min( speed * Time.deltaTime, left );
+            Vector3 step = Level( destination - transform.position ).normalized * Mathf.Min( speed * dt, left );
             transform.position += step;
             velocity = step / Time.deltaTime;
         }

@@ -83,9 +83,19 @@ namespace UnityEngine {
             }
         }
 
-        private static bool Dynamic( Rigidbody rb ) { return rb != null && !rb.isKinematic; }
+        /// <summary>A body the physics moves: not kinematic, and not held still by its timeline.</summary>
+        private static bool Dynamic( Rigidbody rb ) { return rb != null && !rb.isKinematic && rb.timeScale != 0f; }
 
-        /// <summary>Moves the non-kinematic bodies apart along the axis of least overlap; returns the normal from a toward b.</summary>
+        /// <summary>A dynamic body whose position is free along the axis of n.</summary>
+        private static bool Movable( Rigidbody rb, Vector3 n ) {
+            RigidbodyConstraints axis = n.x != 0f ? RigidbodyConstraints.FreezePositionX : n.y != 0f ? RigidbodyConstraints.FreezePositionY : RigidbodyConstraints.FreezePositionZ;
+            return Dynamic( rb ) && ( rb.constraints & axis ) == 0;
+        }
+
+        /// <summary>
+        /// Moves the non-kinematic bodies apart along the axis of least overlap, leaving a body whose position is frozen on
+        /// that axis where it is (the other takes the whole push); returns the normal from a toward b.
+        /// </summary>
         private static Vector3 PushOut( Collider a, Collider b ) {
             Bounds ba = a.bounds, bb = b.bounds;
             Vector3 overlap = Vector3.Min( ba.max, bb.max ) - Vector3.Max( ba.min, bb.min );
@@ -96,7 +106,7 @@ namespace UnityEngine {
             else if ( overlap.y <= overlap.z ) { n = new Vector3( 0f, d.y < 0f ? -1f : 1f, 0f ); depth = overlap.y; }
             else { n = new Vector3( 0f, 0f, d.z < 0f ? -1f : 1f ); depth = overlap.z; }
             Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-            bool ma = Dynamic( ra ), mb = Dynamic( rb );
+            bool ma = Movable( ra, n ), mb = Movable( rb, n );
             float share = ma && mb ? 0.5f : 1f;
             if ( ma ) Separate( ra, -n, depth * share );
             if ( mb ) Separate( rb, n, depth * share );

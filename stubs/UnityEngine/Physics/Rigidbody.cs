@@ -28,6 +28,9 @@ namespace UnityEngine {
         private Vector3 force;
         private Vector3 velocityChange;
 
+        /// <summary>Set by a Chronos Timeline on the body's object: at 0 the body holds still and keeps its velocity.</summary>
+        internal float timeScale = 1f;
+
         /// <summary>Metres a second.</summary>
         public Vector3 velocity { get; set; }
         /// <summary>Radians a second about the world axes.</summary>
@@ -69,7 +72,7 @@ namespace UnityEngine {
             Vector3 accel = force;
             Vector3 change = velocityChange;
             force = velocityChange = Vector3.zero;
-            if ( isKinematic ) return;
+            if ( isKinematic || timeScale == 0f ) return;
             Vector3 v = velocity + change + accel * dt;
             if ( useGravity ) v += Physics.gravity * dt;
             if ( drag > 0f ) v *= 1f / ( 1f + drag * dt );
