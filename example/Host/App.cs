@@ -57,6 +57,7 @@ namespace Example.Host {
             SceneManager.sceneLoaded += ( scene, mode ) => {
                 Console.WriteLine( "== scene {0} ({1}) loaded", scene.buildIndex, (SelravexGame)scene.buildIndex );
                 var build = new Scene();
+                LoadingScene( build );
                 if ( Scenes.TryGetValue( scene.buildIndex, out var builder ) ) builder( build );
                 Example.Scenes.Props.Build( build, scene.buildIndex );
                 build.Done();
@@ -95,17 +96,22 @@ namespace Example.Host {
             if ( panel != null ) panel.gameObject.SetActive( shown );
         }
 
+        /// <summary>The loading scene's part of each load: the mute settings, with their audio listener.</summary>
+        private static void LoadingScene ( Scene scene ) {
+            var go = scene.Object( "LoadGame" );
+            scene.Add<LoadGameMuteSettings>( go,
+                "muted", new AudioMixerSnapshot { name = "Muted" },
+                "notMuted", new AudioMixerSnapshot { name = "NotMuted" },
+                "audioListener", scene.Add<AudioListener>( go ) );
+        }
+
         /// <summary>
         /// The pre-level menu: a menu a game, its Go and Home buttons (on a panel its "on" clip shows) and the
-        /// transition cube; with the loading scene's mute settings and audio listener.
+        /// transition cube.
         /// </summary>
         private static void LoadingMenu ( Scene root ) {
             var go = root.Object( "LoadingMenu", null, new Vector3( 0f, 0f, 2f ) );
             root.Add<Animator>( go );
-            root.Add<LoadGameMuteSettings>( go,
-                "muted", new AudioMixerSnapshot { name = "Muted" },
-                "notMuted", new AudioMixerSnapshot { name = "NotMuted" },
-                "audioListener", root.Add<AudioListener>( go ) );
             var panel = root.Object( "Panel", go.transform, Vector3.zero, false );
             var menus = new GameObject[5];
             for ( var i = 0; i < menus.Length; i++ ) {

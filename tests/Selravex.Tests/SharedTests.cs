@@ -132,6 +132,11 @@ namespace Selravex.Tests {
             Assert.Equal( 0, Play.Scene );
             Assert.Empty( game.Calls );
             Assert.Null( GameObject.Find( "GoButton" ) );
+
+            // The next game's menu shows alone.
+            Play.Do( "look CyborgButton 2", "head 0 0 0 2" );
+            Assert.NotNull( GameObject.Find( "CyborgMenu" ) );
+            Assert.Null( GameObject.Find( "FlashMenu" ) );
         }
 
         // ---- Pause ----
@@ -263,7 +268,8 @@ namespace Selravex.Tests {
             Assert.NotNull( GameObject.Find( "MutedIcon" ) );
             Assert.Null( GameObject.Find( "UnmutedIcon" ) );
 
-            Play.Do( "look ResumeSettingsButton 2", "look FlashButton 2", "head 0 0 0 2" );
+            var log = Play.Logged( () => Play.Do( "look ResumeSettingsButton 2", "look FlashButton 2", "head 0 0 0 2" ) );
+            Assert.Contains( "Audio mixer snapshot Muted", log );
             var cue = new GameObject( "Cue" ).AddComponent<AudioSource>();
             MasterAudio.WireCustomEvent( "Cue", cue );
             Assert.True( cue.mute );
@@ -287,7 +293,7 @@ namespace Selravex.Tests {
             } );
             Assert.Contains( "Audio mixer snapshot Muted", log );
             Assert.DoesNotContain( "NotMuted", log );
-            var listener = GameObject.Find( "LoadingMenu" ).GetComponent<AudioListener>();
+            var listener = GameObject.Find( "LoadGame" ).GetComponent<AudioListener>();
             Assert.True( listener.enabled );
 
             new GameObject( "Ears" ).AddComponent<AudioListener>();

@@ -58,6 +58,9 @@ namespace Common.UI.Pausing
         // means no menu and an immediate start.
         var gameId = ApplicationManager.GetActiveLevel<SelravexActiveLevel>().GameIndex - 1;
         hasMenu = gameId > -1 && gameId < gameMenus.Length;
+        // The menu is kept between loads, so an earlier game's menu is hidden first.
+        for (int i = 0; i < gameMenus.Length; i++)
+          gameMenus[i].SetActive(false);
         if (hasMenu)
         {
           gameMenus[gameId].SetActive(true);
