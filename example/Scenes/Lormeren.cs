@@ -51,18 +51,20 @@ namespace Example.Scenes {
 
             var player = Car( scene, "PlayerCar", level.transform, new Vector3( 0f, 0f, Start ), 60 );
             var body = Model( scene, "Body", player.transform, new Vector3( 0f, 0.5f, 0f ) );
-            foreach ( var wheel in player.GetComponentsInChildren<WheelCollider>() ) {
+            foreach ( var wheel in player.GetComponentsInChildren<WheelCollider>( true ) ) {
                 scene.Add<WheelRotation>( Model( scene, "Tread", wheel.transform, Vector3.zero ), "carController", player, "scrollSpeed", new Vector2( 0f, 0.01f ) );
             }
             var user = scene.Add<CarUserControl>( player.gameObject, "steeringSensitivity", 2 );
             var health = scene.Add<ObjectHealth>( player.gameObject, "totalHealth", 1000, "lowHealth", 250 );
-            var seat = scene.Add<Seat>( player.gameObject, "offset", new Vector3( 0f, 2.5f, -0.3f ) );
+            // The guns hang under the head, so they shoot where the player looks.
+            var guns = scene.Object( "Guns", Camera.main.transform, new Vector3( 0f, -0.3f, 0.5f ) );
+            var left = scene.Add<RayBasedProjectile>( scene.Object( "GunLeft", guns.transform, new Vector3( -0.6f, 0f, 0f ) ) );
+            var right = scene.Add<RayBasedProjectile>( scene.Object( "GunRight", guns.transform, new Vector3( 0.6f, 0f, 0f ) ) );
+            var seat = scene.Add<Seat>( player.gameObject, "offset", new Vector3( 0f, 2.5f, -0.3f ), "guns", guns );
             scene.Add<SteeringWheelControl>( scene.Object( "SteeringWheel", player.transform, new Vector3( 0f, 0.9f, 0.3f ) ), "carUserControl", user );
             var engine = scene.Add<AudioSource>( player.gameObject );
             Scene.On( user, "drivingStart", engine.Play );
-            var left = scene.Add<RayBasedProjectile>( scene.Object( "GunLeft", player.transform, new Vector3( -0.6f, 0.8f, 1.9f ) ) );
-            var right = scene.Add<RayBasedProjectile>( scene.Object( "GunRight", player.transform, new Vector3( 0.6f, 0.8f, 1.9f ) ) );
-            var muzzle = scene.Object( "MuzzleFlash", player.transform, new Vector3( 0f, 0.8f, 2.2f ), false );
+            var muzzle = scene.Object( "MuzzleFlash", guns.transform, new Vector3( 0f, 0f, 0.3f ), false );
             var crosshair = scene.Add<UnityEngine.Animator>( scene.Object( "Crosshair", player.transform, new Vector3( 0f, 1.1f, 1.5f ) ) );
 
             // The rubber band: zones around the player's car tell a rival where it is, and its table sets its speed.
@@ -136,25 +138,15 @@ namespace Example.Scenes {
             var manager = scene.Add<LormerenGameManager>( scene.Object( "LormerenGameManager", level.transform ),
                 "carUserControl", user, "carAiControls", rivals, "bossVehicle", boss );
 
-            // The race's ends, as the scene wires them: the first car over the line ends it (the player's car wins,
-            // a rival's beats the player) and so does a wrecked car; the line goes and the player's car stops.
+            // The first car over the finish line ends the race; a wrecked car ends it too: the line goes, the player's
+            // car stops and the player stands up.
             var line = Zone( scene, "FinishLine", level.transform, new Vector3( 0f, 1f, Finish ), new Vector3( 40f, 3f, 2f ) );
-            UnityEngine.Events.UnityAction end = () => {
+            Scene.On( scene.Add<FinishLine>( line, "gameManager", manager, "carUserControl", user ), "raceEnded", seat.Stand );
+            Scene.On( health, "died", () => {
                 line.SetActive( false );
                 player.GetComponent<Rigidbody>().isKinematic = true;
                 seat.Stand();
-            };
-            scene.Add<InteractionEvents>( line ).OnTriggerEnterEvent.AddListener( other => {
-                if ( other.GetComponent<CarController>() == null ) return;
-                end();
-                if ( other.gameObject == player.gameObject ) {
-                    manager.Win();
-                    manager.GameQuit();
-                } else {
-                    manager.Lose();
-                }
             } );
-            Scene.On( health, "died", end );
             Scene.On( health, "died", manager.Lose );
 
             App.GameMenus( scene );
@@ -205,10 +197,11 @@ namespace Example.Scenes {
 
         /// <summary>
         /// Stands in for the headset's place in the car: the kept camera rig rides at the driver's seat until the race
-        /// ends, then goes back to where the menus are.
+        /// ends, then goes back to where the menus are; the guns on the head go with the scene.
         /// </summary>
         public sealed class Seat : MonoBehaviour {
             [SerializeField] private Vector3 offset;
+            [SerializeField] private GameObject guns;
             private Transform rig;
 
             public void Stand () {
@@ -227,6 +220,7 @@ namespace Example.Scenes {
 
             private void OnDestroy () {
                 Stand();
+                Destroy( guns );
             }
         }
     }

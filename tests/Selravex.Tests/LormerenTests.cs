@@ -89,7 +89,23 @@ namespace Selravex.Tests {
             Assert.NotNull( GameObject.Find( "MuzzleFlash" ) );
             Play.Do( "look Drone0 0.3" );
             Assert.Null( GameObject.Find( "MuzzleFlash" ) );
-            Assert.True( GameObject.Find( "Drone0" ).GetComponent<BoxCollider>().enabled );
+        }
+
+        [Fact]
+        public void SteadyGazeWaitsOutTheCoolDownBetweenBursts () {
+            Race( "head 0 0 0 1", "look Drone0 2.2" );
+            var box = GameObject.Find( "Drone0" ).GetComponent<BoxCollider>();
+            Assert.False( box.enabled );
+
+            // The gaze drops from the target, yet its collider stays off for the whole 2 s cool-down.
+            Play.Do( "look Drone0 1.7" );
+            Assert.False( box.enabled );
+            Assert.Null( GameObject.Find( "MuzzleFlash" ) );
+            Play.Do( "look Drone0 0.4" );
+            Assert.True( box.enabled );
+            Assert.Null( GameObject.Find( "MuzzleFlash" ) );
+            Play.Do( "look Drone0 0.4" );
+            Assert.NotNull( GameObject.Find( "MuzzleFlash" ) );
         }
 
         [Fact]
@@ -132,6 +148,20 @@ namespace Selravex.Tests {
 
             Assert.False( App.LastScore.Win );
             Assert.Null( GameObject.Find( "FinishLine" ) );
+            Assert.True( Find<Rigidbody>( "PlayerCar" ).isKinematic );
+        }
+
+        [Fact]
+        public void OnlyTheFirstCarOverTheLineCounts () {
+            Race( "head 0 0 0 1" );
+            Car.position = new Vector3( 0f, 0f, Example.Scenes.Lormeren.Finish - 1.5f );
+            Play.Do( "wait 0.1" );
+            GameObject.Find( "Rival3" ).transform.position = new Vector3( 10f, 0f, Example.Scenes.Lormeren.Finish - 1.5f );
+            Play.Do( "wait 3" );
+
+            Assert.True( App.LastScore.Win );
+            Assert.Equal( 100, App.LastScore.EfficiencyValue );
+            Assert.NotNull( GameObject.Find( "LormerenScore/WinView" ) );
         }
 
         [Fact]

@@ -79,7 +79,6 @@ namespace Lormeren.Car.Input
 
 		public void OnPointerExit(PointerEventData eventData)
 		{
-			SwitchColliderOn();
 			StopFiring();
 		}
 
@@ -137,7 +136,7 @@ namespace Lormeren.Car.Input
 			}
 
 			// The target's collider is switched off so the gaze drops from it. The collider comes
-			// back after firingCoolDown, or sooner when the gaze exits.
+			// back after firingCoolDown.
 			selectedGameObject.enabled = false;
 			StartCoroutine("SwitchColliderOnEnumerator", firingCoolDown);
 		}
