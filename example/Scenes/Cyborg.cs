@@ -7,12 +7,13 @@ using Greyman;
 using LannoLor.Application.Input.ReticleSystem;
 using LannoLor.Application.Pools;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Example.Scenes {
 
     /// <summary>
-    /// Scene 1, the Cyborg game: the player's weapon, body and HUD on the kept camera, the gameplay manager with its
+    /// Scene 1, the Cyborg game: the player's own camera with its weapon, body and HUD, the gameplay manager with its
     /// pools, the drone swarms and the level sequence. Intro → wave 1 (a swarm of three) → wave 2 (drones keep
     /// coming while the wall cannon stands) → outro → win; the player loses when the drones' shots take all health.
     /// </summary>
@@ -25,9 +26,10 @@ namespace Example.Scenes {
         private const int IgnoreRaycastLayer = 2;
 
         static Cyborg () {
-            // The level's intro clip, the drone mesh's fire clip and the outro drones' flights.
+            // The level's intro clip, the drone mesh's attack clip (it turns on the player, fires, and flies on at its
+            // end; a drone firing on its own never stopped flying) and the outro drones' flights.
             Clips.Add( "cyborgIntro", null, 1f, "animEventDo1" );
-            Clips.Add( "fire", null, 1f, "ReenableFlying" );
+            Clips.Add( "engage", null, 1.3f, "ReenableFlying" );
             Clips.Add( "outroLeft", null, 1.5f, "SelfDeSpawn" );
             Clips.Add( "outroRight", null, 1.5f, "SelfDeSpawn" );
         }
@@ -41,14 +43,21 @@ namespace Example.Scenes {
             var go = scene.Object( "CyborgGameplayManager" );
             var level = scene.Object( "Level", go.transform );
 
-            // The player's parts on the kept camera: built asleep, woken at the end of the build, ended with the scene.
-            var eye = Camera.main.gameObject;
+            // The scene's own player: a camera that holds CyborgPlayer and is the root of the body the drones' ray hits,
+            // since they find the player by the MainCamera tag and know it by the root of what they hit. It starts as the
+            // head is; the kept camera gives up its tag for the scene and is turned with it.
+            var kept = Camera.main.gameObject;
+            var eye = scene.Object( "CyborgPlayer", null, kept.transform.position );
+            eye.transform.rotation = kept.transform.rotation;
+            eye.tag = "MainCamera";
+            scene.Add<Camera>( eye );
+            scene.Add<PhysicsRaycaster>( eye );
             var weapon = Weapon( scene, eye.transform );
-            var body = scene.Object( "PlayerBody", eye.transform, Vector3.zero, false );
+            var body = scene.Object( "PlayerBody", eye.transform );
             body.tag = "Player";
             scene.Add<SphereCollider>( body ).radius = 0.3f;
             var hud = Hud( scene, eye.transform );
-            var player = scene.Add<CyborgPlayer>( eye,
+            scene.Add<CyborgPlayer>( eye,
                 "WeaponObject", weapon,
                 "healthVignetteAnim", hud.transform.Find( "Vignette" ).GetComponent<Animator>(),
                 "ProjectileIndicator", hud.transform.Find( "ProjectileIndicator" ).GetComponent<RectTransform>(),
@@ -61,9 +70,8 @@ namespace Example.Scenes {
                 "OSIndicator", hud.transform.Find( "OffScreenIndicator" ).GetComponent<OffScreenIndicator>() );
             var reticle = Object.FindObjectOfType<Reticle>();
             reticle.StateChanged.AddListener( weapon.TimedStopFiring );
-            scene.Add<KeptRigParts>( scene.Object( "CyborgRigParts" ),
-                "parts", new List<Object> { weapon.gameObject, body, hud, player },
-                "reticle", reticle, "weapon", weapon );
+            scene.Add<KeptRigParts>( eye, "kept", kept, "reticle", reticle, "weapon", weapon );
+            kept.tag = "Untagged";
 
             // Pools and the prefabs they copy.
             var pools = scene.Object( "Pools", go.transform );
@@ -157,16 +165,15 @@ namespace Example.Scenes {
             Scene.On( gameManager, "gameRunning", () => introAnimator.SetTrigger( "cyborgIntro" ) );
 
             App.GameMenus( scene );
-            weapon.gameObject.SetActive( true );
-            body.SetActive( true );
-            hud.SetActive( true );
+            // Awake before the props, which look the main camera up as they are built.
+            eye.SetActive( true );
         }
 
         #region Player
 
         /// <summary>The gun under the camera: its emitter, aiming laser, weapon models and muzzle flash; four weapons.</summary>
         private static CyborgWeapon Weapon ( Scene scene, Transform eye ) {
-            var go = scene.Object( "CyborgWeapon", eye, new Vector3( 0.1f, -0.1f, 0.1f ), false );
+            var go = scene.Object( "CyborgWeapon", eye, new Vector3( 0.1f, -0.1f, 0.1f ) );
             var emitter = scene.Object( "Emitter", go.transform, new Vector3( 0f, 0f, 0.3f ) );
             var laser = scene.Add<LineRenderer>( scene.Object( "Laser", go.transform ) );
             var flash = scene.Object( "MuzzleFlash", emitter.transform, Vector3.zero, false );
@@ -197,7 +204,7 @@ namespace Example.Scenes {
 
         /// <summary>The HUD under the camera: health slider and bar, multiplier, weapon icon, vignette, threat indicators.</summary>
         private static GameObject Hud ( Scene scene, Transform eye ) {
-            var go = scene.Object( "CyborgHUD", eye, Vector3.zero, false );
+            var go = scene.Object( "CyborgHUD", eye );
             var slider = scene.Add<Slider>( scene.Object( "HealthSlider", go.transform ) );
             var fill = scene.Object( "Fill", slider.transform );
             slider.fillRect = scene.Add<RectTransform>( fill );
@@ -331,7 +338,7 @@ namespace Example.Scenes {
             collider.radius = 0.15f;
             collider.isTrigger = true;
             collider.enabled = false;
-            scene.Add<CyborgEnemyProjectile>( go, "speed", 0.12f, "life", 3f, "damage", 20, "ignoreTag", "EnemyProjectile",
+            scene.Add<CyborgEnemyProjectile>( go, "speed", 0.12f, "life", 3f, "damage", 10, "ignoreTag", "EnemyProjectile",
                 "colliderActivate", collider, "poolMember", scene.Add<PoolMember>( go ) );
             return go;
         }
@@ -362,19 +369,21 @@ namespace Example.Scenes {
         #endregion
 
         /// <summary>
-        /// Stands in for the scene's own player rig: the parts the scene put on the kept camera, and the reticle's wiring
-        /// to the weapon, end with the scene.
+        /// The kept rig's parts the scene borrows: the kept camera turns with the scene's head and gets its tag back, and
+        /// the reticle's wiring to the weapon ends, with the scene.
         /// </summary>
         private sealed class KeptRigParts : MonoBehaviour {
-            [SerializeField] private List<Object> parts = null;
+            [SerializeField] private GameObject kept = null;
             [SerializeField] private Reticle reticle = null;
             [SerializeField] private CyborgWeapon weapon = null;
 
+            private void LateUpdate () {
+                kept.transform.rotation = transform.rotation;
+            }
+
             private void OnDestroy () {
+                if ( kept != null ) kept.tag = "MainCamera";
                 if ( reticle != null ) reticle.StateChanged.RemoveListener( weapon.TimedStopFiring );
-                foreach ( var part in parts ) Destroy( part );
-                // The next scene may hold a player again before the queued destroy runs.
-                CyborgPlayer.Instance = null;
             }
         }
     }

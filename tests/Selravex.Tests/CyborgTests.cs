@@ -26,9 +26,7 @@ namespace Selravex.Tests {
 
         private readonly List<string> commanded = new List<string>();
 
-        /// <summary>The player is a static the game keeps; a round of an earlier test must not leave one behind.</summary>
         public CyborgTests () {
-            CyborgPlayer.Instance = null;
             Animator.Commanded += OnCommanded;
         }
 
@@ -83,7 +81,7 @@ namespace Selravex.Tests {
             Assert.Equal( Player.CurrentHp / 100f, Scene.Get<float>( Player.CyborgVignetteHealthController, "healthNormalized" ), 3 );
             Assert.Equal( 0, Shots );
 
-            for ( var t = 0; t < 40 && Player.CurrentHp > 0; t++ ) Play.Do( "head 0 -12 0 0.5" );
+            for ( var t = 0; t < 100 && Player.CurrentHp > 0; t++ ) Play.Do( "head 0 -12 0 0.5" );
             Assert.Equal( 0, Player.CurrentHp );
             Assert.Null( App.LastScore );
             // Dead is dead: a later hit neither hurts nor ends the round again.
@@ -94,6 +92,24 @@ namespace Selravex.Tests {
             Assert.Null( GameObject.Find( "Level" ) );
             Assert.False( App.LastScore.Win );
             Assert.Equal( 0, App.LastScore.EfficiencyValue );
+        }
+
+        [Fact]
+        public void ReplayFromTheScoreScreenPlaysASecondRoundWithItsOwnPlayer () {
+            Play.Start( ToTheRound );
+            Play.Do( Shoot( 5 ) );
+            Play.Do( "look CannonCore 4", "head 0 -30 0 0.1" );
+            Play.Do( Shoot( 2 ) );
+            Play.Do( "wait 5" );
+            Assert.True( GameObject.Find( "WinView" ) != null );
+            var first = Player;
+
+            var log = Play.Logged( () => Play.Do( "look ReplayButton 1.6", "head 0 40 0 2", "look GoButton 3", "wait 8", "look Enemy 2.5" ) );
+            Assert.DoesNotContain( "Error", log );
+            Assert.DoesNotContain( "Exception", log );
+            Assert.True( first == null );
+            Assert.Same( Player, Camera.main.GetComponent<CyborgPlayer>() );
+            Assert.Equal( 100, Score );
         }
 
         #endregion
@@ -194,6 +210,15 @@ namespace Selravex.Tests {
 
             Play.Do( "wait 2" );
             Assert.Equal( FlockState.FollowFlock, Scene.Get<FlockState>( enemy.parentObject.GetComponent<DroneMovement>(), "currentState" ) );
+        }
+
+        [Fact]
+        public void ADroneThatSeesThePlayerTelegraphsAndFiresOnItsOwn () {
+            Play.Start( ToTheRound );
+            // The shot controller has sent no drone yet: the shot that hurt came from a drone's own look-out.
+            Assert.DoesNotContain( "DroneMesh:engage", commanded );
+            Assert.Equal( new[] { "DroneMesh:telegraph", "DroneMesh:fire" }, commanded.FindAll( c => c.StartsWith( "DroneMesh:" ) ).GetRange( 0, 2 ) );
+            Assert.Equal( 90, Player.CurrentHp );
         }
 
         [Fact]
