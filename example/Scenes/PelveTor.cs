@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Chronos;
 using Common.Scripts.Audio;
+using DarkTonic.MasterAudio;
 using Example.Host;
 using LannoLor.Application.Pools;
 using PelveTor;
@@ -136,8 +137,8 @@ namespace Example.Scenes {
         }
 
         /// <summary>
-        /// The arena, the spawners, the enemies' pool, the crystal and the game's managers; <paramref name="arena"/> gets
-        /// what the end of the game takes away.
+        /// The arena, the sound groups the game's events play, the spawners, the enemies' pool, the crystal and the game's
+        /// managers; <paramref name="arena"/> gets what the end of the game takes away.
         /// </summary>
         private static GameObject World ( Scene scene, PelveTorManager manager, out GameObject[] arena ) {
             var floor = scene.Object( "Floor", null, new Vector3( 0f, Floor - 0.5f, 17.5f ) );
@@ -153,10 +154,17 @@ namespace Example.Scenes {
             Box( scene, bounds, new Vector3( 400f, 2f, 400f ), true );
             scene.Add<BoundsDestroyer>( bounds );
 
+            var sounds = scene.Object( "PelveTorSounds" );
+            foreach ( var name in new[] { "WW_Ambience", "WW_Dash", "WW_Sword_Attack", "WW_Stop_Audio", "WW_Bracelet_Boosh", "WW_Sword_Hit", "WW_Shield_Hit",
+                "WW_Parademon_Spawn", "WW_Parademon_Hover_Loop", "WW_Parademon_Death", "WW_Parademon_Derez", "Parademon_Punch", "Parademon_Take_Damage",
+                "Parademon_Knocked_Down", "Parademon_Take_Flight" } ) {
+                MasterAudio.WireCustomEvent( name, scene.Add<AudioSource>( scene.Object( name, sounds.transform ) ) );
+            }
+
             var ww = scene.Object( "WWManager" );
             scene.Add<Timeline>( ww, "globalClockKey", "Level" );
             scene.Add<MasterAudioEvent>( ww, "position", ww );
-            scene.Add<WWManager>( ww, "finalSpawnTimer", 30 );
+            scene.Add<WWManager>( ww );
             scene.Add<WWEnemyManager>( ww, "wwManagerRef", manager );
             scene.Add<ScoreManager>( ww );
 
@@ -246,7 +254,10 @@ namespace Example.Scenes {
                 "highScoreText", Text( scene, "HighScoreText", gui, 0f ),
                 "goddessMeterText", Text( scene, "GoddessMeterText", gui, -0.3f ) );
 
-            scene.Add<WWPauseHandler>( ww,
+            // The pause handler waits on a clock the pause does not stop.
+            var pause = scene.Object( "PauseHandler", ww.transform );
+            scene.Add<Timeline>( pause, "globalClockKey", "Root" );
+            scene.Add<WWPauseHandler>( pause,
                 "wwManagerRef", manager,
                 "collidersToControl", new List<Collider> { weapons.transform.Find( "PlayerBody" ).GetComponent<Collider>() } );
             return goddess;

@@ -73,11 +73,14 @@ namespace Selravex.Tests {
             var root = new DirectoryInfo( AppContext.BaseDirectory );
             while ( !File.Exists( Path.Combine( root.FullName, "Selravex.sln" ) ) ) root = root.Parent;
 
-            Play.Start( File.ReadAllLines( Path.Combine( root.FullName, "example", "pelvetor.txt" ) ) );
+            var log = Play.Logged( () => Play.Start( File.ReadAllLines( Path.Combine( root.FullName, "example", "pelvetor.txt" ) ) ) );
 
+            // The third wave is harder; then the ring, the blast and the score.
+            Assert.Contains( "Difficulty Increased.", log );
+            Assert.Contains( "Shorter spawn interval: 5.5", log );
             Assert.Equal( 0, Play.Scene );
             Assert.True( App.LastScore.Win );
-            Assert.Equal( 98, App.LastScore.EfficiencyValue );
+            Assert.Equal( 72, App.LastScore.EfficiencyValue );
             Assert.True( PlayerPrefs.GetInt( "HighScore" ) > 10000 );
         }
 
@@ -88,9 +91,10 @@ namespace Selravex.Tests {
         [Fact]
         public void HoldingTheButtonRaisesTheShieldThatStopsBlowsATapDoesNot () {
             Load();
-            // The sword stays down, so the enemy lives to strike.
+            // The sword stays down, so the enemy lives to strike. It stops a little right of the head, where its blows
+            // meet the shield and the sword arm's bracer together and slide off the bracer before they reach the body.
             PlayerAttack.Instance.swordCollider.enabled = false;
-            Spawn( new Vector3( 0f, Floor, 6f ) );
+            Spawn( new Vector3( 0.35f, Floor, 6f ) );
             var health = PlayerHealth.Instance;
             var shield = GameObject.Find( "Weapons" ).transform.Find( "ShieldBlocker" ).gameObject;
 

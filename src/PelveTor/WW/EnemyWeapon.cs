@@ -5,8 +5,8 @@ using Common.Scripts.Audio;
 
 namespace PelveTor.WW {
 	/// <summary>
-	/// Melee weapon trigger: hitShield tracks overlap with a blocker so a hit behind the shield can
-	/// be ignored.
+	/// Melee weapon trigger: hitShield counts the blockers the weapon overlaps, so a hit behind the
+	/// shield is ignored even after the weapon has slid off another blocker, such as the bracer.
 	/// </summary>
 	public class EnemyWeapon : MonoBehaviour {
 
@@ -26,7 +26,7 @@ namespace PelveTor.WW {
 
 		private int damage = 5;
 
-		private bool hitShield;
+		private int hitShield;
 
 		private void Start () {
 			wwEnemyManagerRef = Singleton<WWEnemyManager>.Instance;
@@ -45,13 +45,13 @@ namespace PelveTor.WW {
 
 		private void OnTriggerEnter (Collider col) {
 			if(col.CompareTag("ShieldBlocker") || col.CompareTag("BracerBlocker") || col.CompareTag("BracerSwordBlocker")) {
-				hitShield = true;
+				hitShield++;
 			}
 
 	        if(col.CompareTag("PlayerBody")) {
 	          // Damage is skipped only when the weapon overlaps a blocker and the player is
 	          // blocking too.
-	          if(!hitShield || !Block.Instance.IsBlocking) {
+	          if(hitShield == 0 || !Block.Instance.IsBlocking) {
 	            if(enemyMove.CurrentTarget == EnemyTarget.Player) {
 	            	if(enemyAttack.CanDamage) {
 		              	playerHealth.takeDamage(damage);
@@ -64,7 +64,7 @@ namespace PelveTor.WW {
 
 	    private void OnTriggerExit (Collider col) {
 	        if(col.CompareTag("ShieldBlocker") || col.CompareTag("BracerBlocker") || col.CompareTag("BracerSwordBlocker")) {
-	            hitShield = false;
+	            hitShield--;
 	        }
 	    }
 	}
