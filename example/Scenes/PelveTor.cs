@@ -158,7 +158,9 @@ namespace Example.Scenes {
             foreach ( var name in new[] { "WW_Ambience", "WW_Dash", "WW_Sword_Attack", "WW_Stop_Audio", "WW_Bracelet_Boosh", "WW_Sword_Hit", "WW_Shield_Hit",
                 "WW_Parademon_Spawn", "WW_Parademon_Hover_Loop", "WW_Parademon_Death", "WW_Parademon_Derez", "Parademon_Punch", "Parademon_Take_Damage",
                 "Parademon_Knocked_Down", "Parademon_Take_Flight" } ) {
-                MasterAudio.WireCustomEvent( name, scene.Add<AudioSource>( scene.Object( name, sounds.transform ) ) );
+                // The hover loop's group is named as the enemies' stop names it.
+                var group = name == "WW_Parademon_Hover_Loop" ? name + "_01" : name;
+                MasterAudio.WireCustomEvent( name, scene.Add<AudioSource>( scene.Object( group, sounds.transform ) ) );
             }
 
             var ww = scene.Object( "WWManager" );
