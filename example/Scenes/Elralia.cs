@@ -1,5 +1,8 @@
 using Chronos;
+using Common.Scripts.Audio;
+using DarkTonic.MasterAudio;
 using Elralia;
+using Elralia.Audio;
 using Elralia.Boss;
 using Elralia.Environment;
 using Elralia.EventsSystem;
@@ -21,7 +24,7 @@ namespace Example.Scenes {
     /// </summary>
     public static class Elralia {
 
-        public const int Gaze = 8, Obstacle = 9, Environment = 10, Player = 11, Boss = 12, Damage = 13;
+        public const int IgnoreRaycast = 2, Gaze = 8, Obstacle = 9, Environment = 10, Player = 11, Boss = 12, Damage = 13;
 
         /// <summary>A module's length along its forward, and its half width.</summary>
         public const float Length = 800f, HalfWidth = 100f;
@@ -35,6 +38,9 @@ namespace Example.Scenes {
             Layer( Damage, ElraliaGameManager.DamageLayerName );
 
             prefabs = null;
+            // The scene's lighting: the water's fog, which the hero's far plane is clipped to at the start.
+            RenderSettings.fogColor = new Color( 0.1f, 0.3f, 0.4f, 1f );
+            RenderSettings.fogDensity = 0.004f;
             var manager = scene.Add<ElraliaGameManager>( scene.Object( "ElraliaGameManager" ) );
             var level = scene.Object( "AM_LevelController" );
             var builder = scene.Object( "LevelBuilder", null, new Vector3( 0f, 0f, 750f ) );
@@ -81,7 +87,8 @@ namespace Example.Scenes {
                 "particleFXWallScrape", Fx( scene, scene.Object( "WallScrapeFX", character.transform ), false, 0.5f ),
                 "particleFXRockDash", Fx( scene, scene.Object( "RockDashFX", character.transform ), false, 0.5f ),
                 "particleFXElectricDamage", Fx( scene, scene.Object( "ElectricDamageFX", character.transform ), false, 1f ),
-                "targetHitKnockbackTime", 1f, "hurtKnockbackTime", 1f, "obstacleKnockbackTime", 0.5f );
+                "targetHitKnockbackTime", 1f, "hurtKnockbackTime", 1f, "obstacleKnockbackTime", 0.5f,
+                "targetLockOnDistance", 300f, "targetBreakDistance", 350f );
             var boostFX = scene.Object( "BoostFX", character.transform );
             scene.Add<BoostFX>( boostFX, "timeline", Clock( scene, boostFX ) );
             scene.Add<FogFarPlaneClip>( character );
@@ -100,7 +107,7 @@ namespace Example.Scenes {
             var tunnels = scene.Add<Pool>( scene.Object( "TunnelModules" ), "prefab", Module( scene, "TunnelModule", Vector3.zero, false, ModuleType.Tunnel ).gameObject );
             var open = scene.Add<Pool>( scene.Object( "OpenModules" ), "prefab", Module( scene, "OpenModule", Vector3.zero, false, ModuleType.Open ).gameObject );
             var levelBuilder = scene.Add<LevelBuilder>( builder,
-                "phase", 1, "spawnDistance", 2,
+                "phase", 1, "spawnDistance", 3,
                 "startingModules", new[] { start },
                 "levelModulesSets", new[] {
                     new LevelBuilder.levelModuleSet { levelConnectors = new Pool[0], levelModules = new[] { tunnels } },
@@ -110,6 +117,7 @@ namespace Example.Scenes {
                 "PlayerControl_Ref", player,
                 "boss", boss,
                 "levelBuilder", levelBuilder,
+                "phaseZeroFogColor", new Color( 0.1f, 0.3f, 0.4f, 1f ), "phaseZeroFogDensity", 0.004f,
                 "phaseOneFogColor", new Color( 0.1f, 0.3f, 0.4f, 1f ), "phaseOneFogDensity", 0.004f,
                 "phaseTwoFogColor", new Color( 0.2f, 0.4f, 0.5f, 1f ), "phaseTwoFogDensity", 0.002f );
 
@@ -123,8 +131,8 @@ namespace Example.Scenes {
             scene.Add<Animator>( boss );
             scene.Add<WaypointFollow>( path, "currentWaypoint", start.transform.Find( "MidWaypoint" ).GetComponent<Waypoint>() );
             Clock( scene, path );
-            var spotA = WeakSpot( scene, "WeakSpotA", boss.transform, new Vector3( -20f, 10f, -80f ) );
-            var spotB = WeakSpot( scene, "WeakSpotB", boss.transform, new Vector3( 20f, 10f, -80f ) );
+            var spotA = WeakSpot( scene, "WeakSpotA", boss.transform, new Vector3( -25f, 10f, -85f ) );
+            var spotB = WeakSpot( scene, "WeakSpotB", boss.transform, new Vector3( 25f, 10f, -85f ) );
             var tail = scene.Object( "Tail", boss.transform, new Vector3( 30f, 0f, -60f ) );
             tail.layer = Boss;
             Box( scene, tail, new Vector3( 10f, 10f, 30f ), true );
@@ -151,7 +159,7 @@ namespace Example.Scenes {
 
             // The start module's set pieces: where the boss swims through, it spits homing fish and goo.
             var attackTrigger = scene.Object( "BossAttackTrigger", start.transform, new Vector3( 0f, 0f, 250f ) );
-            Box( scene, attackTrigger, new Vector3( 60f, 60f, 10f ), true );
+            Zone( scene, attackTrigger, new Vector3( 60f, 60f, 10f ) );
             var animTrigger = scene.Add<BossAnimationTrigger>( attackTrigger );
             Scene.On( animTrigger, "animEvent", attack.spawnFish );
             Scene.On( animTrigger, "animEvent", attack.spawnGoo );
@@ -160,13 +168,47 @@ namespace Example.Scenes {
                 "targetBoundaries", new Vector3( 20f, 10f, 20f ), "boss", boss, "timeline", Clock( scene, swarm ) );
             var hint = scene.Object( "SwimHint", start.transform, new Vector3( 0f, 0f, -20f ) );
             scene.Add<ToggleObject>( start.gameObject, "toggledObject", hint );
+            // A rock the boss swims through, and off the hero's line a rock with a ram behind it: breaking the rock
+            // swings the trident, and the swing into the ram stuns the boss.
+            Rock( scene, "BossRock", start.transform, new Vector3( 0f, 0f, 150f ) );
+            Rock( scene, "RamRock", start.transform, new Vector3( 50f, 0f, -250f ) );
+            var ram = scene.Object( "ObstacleRam", start.transform, new Vector3( 50f, 0f, -228f ) );
+            ram.layer = Damage;
+            Box( scene, ram, new Vector3( 20f, 20f, 6f ), true );
+            scene.Add<ObstacleRam>( ram, "ramEffectPrefab", Template( scene, "StunEffect", go => {
+                Fx( scene, go, true, 2f );
+                scene.Add<StunEffect>( go, "timeline", Clock( scene, go ) );
+            }, true ) );
 
+            // The pause handler waits on the Root clock, which the pause leaves running, before it pauses the sounds.
             var pause = scene.Object( "AMPauseHandler" );
-            Clock( scene, pause );
+            scene.Add<Timeline>( pause, "globalClockKey", "Root" );
             scene.Add<AMPauseHandler>( pause, "aqManagerRef", manager, "aqMovement", player, "bossMovement", movement, "bossAI", bossAI,
                 "playerCaster", Camera.main.GetComponent<PhysicsRaycaster>() );
 
+            Sounds( scene, player, bossAI.GetComponent<BossDamage>(), animation );
             App.GameMenus( scene );
+        }
+
+        /// <summary>
+        /// The sound groups the game's hooks fire: the swim's ambience from the start, the dash, the tail's shock and a
+        /// weak spot's hit; and the music, which fades in at the start and out as the boss turns for the end.
+        /// </summary>
+        private static void Sounds ( Scene scene, PlayerControl player, BossDamage damage, BossAnimationControl animation ) {
+            var sounds = scene.Object( "ElraliaSounds" );
+            foreach ( var name in new[] { "SwimAmbience", "DashWhoosh", "TailShock", "WeakSpotHit" } ) {
+                MasterAudio.WireCustomEvent( name, scene.Add<AudioSource>( scene.Object( name, sounds.transform ) ) );
+            }
+            var cue = scene.Add<MasterAudioEvent>( sounds, "position", player.gameObject );
+            Scene.On( player, "gameStartEvent", () => cue.Play( "SwimAmbience" ) );
+            Scene.On( player, "playerDashing", () => cue.Play( "DashWhoosh" ) );
+            Scene.On( player, "tailHitPlayer", () => cue.Play( "TailShock" ) );
+            Scene.On( damage, "hitEvent", () => cue.Play( "WeakSpotHit" ) );
+
+            var music = scene.Object( "ElraliaMusic", sounds.transform );
+            var handler = scene.Add<AudioHandler>( music, "timeline", Clock( scene, music ), "audioSource", scene.Add<AudioSource>( music ) );
+            Scene.On( player, "gameStartEvent", () => handler.fadeIn() );
+            Scene.On( animation, "bossEndEvent", () => handler.fadeOut( 1f ) );
         }
 
         /// <summary>Names a layer, dropping the name from any other layer a scene gave it before.</summary>
@@ -200,7 +242,7 @@ namespace Example.Scenes {
             var first = Waypoint( scene, "EntryWaypoint", root.transform, -Length / 2f + 40f, type, middle );
 
             var gate = scene.Object( "BoostGate", root.transform );
-            Box( scene, gate, new Vector3( 60f, 60f, 10f ), true );
+            Zone( scene, gate, new Vector3( 60f, 60f, 10f ) );
             Clock( scene, gate );
             var boost = scene.Add<SpeedBoostTrigger>( gate, "boostEffect", Fx( scene, scene.Object( "BoostEffect", gate.transform ), false, 1f ) );
             var spots = new[] {
@@ -208,19 +250,16 @@ namespace Example.Scenes {
                 scene.Object( "BoostSpotB", root.transform, new Vector3( 0f, 0f, 100f ) ).transform };
 
             foreach ( var side in new[] { -1f, 1f } ) {
-                var rock = scene.Object( side < 0f ? "RockLeft" : "RockRight", root.transform, new Vector3( side * 70f, 0f, side * 150f ) );
-                rock.layer = Obstacle;
-                Box( scene, rock, new Vector3( 10f, 10f, 10f ), false );
-                Shape( scene, rock );
-                scene.Add<RandomObstacle>( rock );
-                scene.Add<BreakableRock>( rock );
+                scene.Add<RandomObstacle>( Rock( scene, side < 0f ? "RockLeft" : "RockRight", root.transform, new Vector3( side * 70f, 0f, side * 150f ) ) );
             }
             scene.Add<RandomObstaclesToggle>( root, "obstacleOdds", 2f );
 
             var reveal = scene.Object( "BossReveal", root.transform, new Vector3( 0f, 0f, 300f ) );
-            Box( scene, reveal, new Vector3( 60f, 60f, 10f ), true );
+            Zone( scene, reveal, new Vector3( 60f, 60f, 10f ) );
             Shape( scene, scene.Object( "RevealedRocks", reveal.transform, new Vector3( 40f, 0f, 0f ) ) );
-            scene.Add<LevelModuleBossTrigger>( reveal, "timeline", Clock( scene, reveal ), "useDisableTimer", true );
+            // A streamed module's reveal (the pools' templates start inactive) slows time as the hero nears it.
+            scene.Add<LevelModuleBossTrigger>( reveal, "timeline", Clock( scene, reveal ), "useDisableTimer", true,
+                "triggerSlowDown", !active, "slowDownScale", 0.5f, "slowDownDuration", 1.5f, "slowDownRange", 150f );
 
             return scene.Add<LevelModule>( root,
                 "GeoGroup", geo.transform, "entrySnap", entry.transform, "exitSnap", exit.transform,
@@ -233,13 +272,26 @@ namespace Example.Scenes {
             return scene.Add<Waypoint>( go, "nextWaypointObjects", next, "smoothCurve", 0.3f, "moduleType", type );
         }
 
-        /// <summary>A weak spot: a gaze target with a large far collider, the glow it switches and a bullseye.</summary>
+        /// <summary>A breakable rock, solid on the Obstacle layer, that stands until something breaks it.</summary>
+        private static GameObject Rock ( Scene scene, string name, Transform module, Vector3 position ) {
+            var rock = scene.Object( name, module, position );
+            rock.layer = Obstacle;
+            Box( scene, rock, new Vector3( 10f, 10f, 10f ), false );
+            Shape( scene, rock );
+            scene.Add<BreakableRock>( rock );
+            return rock;
+        }
+
+        /// <summary>
+        /// A weak spot: a gaze target off the boss's middle, small enough that the hero swimming straight on passes it by,
+        /// the glow it switches and a bullseye.
+        /// </summary>
         private static BossHitWeak WeakSpot ( Scene scene, string name, Transform boss, Vector3 position ) {
             var go = scene.Object( name, boss, position );
             go.layer = Gaze;
             Shape( scene, go );
-            Box( scene, go, new Vector3( 24f, 24f, 24f ), true );
-            scene.Add<DashTarget>( go, "farColliderSize", new Vector3( 24f, 24f, 24f ), "nearColliderSize", new Vector3( 12f, 12f, 12f ) );
+            Box( scene, go, new Vector3( 12f, 12f, 12f ), true );
+            scene.Add<DashTarget>( go, "customDwellTime", 1.5f, "farColliderSize", new Vector3( 12f, 12f, 12f ), "nearColliderSize", new Vector3( 6f, 6f, 6f ) );
             var mark = scene.Object( "Bullseye", go.transform );
             scene.Add<TargetIndicator>( mark,
                 "particlesys", Fx( scene, scene.Object( "MarkFX", mark.transform ), false, 1f ),
@@ -323,6 +375,12 @@ namespace Example.Scenes {
             return box;
         }
 
+        /// <summary>A plain trigger zone, on the Ignore Raycast layer so it stands in neither gaze nor aim.</summary>
+        private static void Zone ( Scene scene, GameObject go, Vector3 size ) {
+            go.layer = IgnoreRaycast;
+            Box( scene, go, size, true );
+        }
+
         private static void Sphere ( Scene scene, GameObject go, float radius ) {
             var sphere = scene.Add<SphereCollider>( go );
             sphere.radius = radius;
@@ -352,8 +410,12 @@ namespace Example.Scenes {
             private void Start () {
                 menus = new[] { GameObject.Find( "ScoringMenu" ).transform, GameObject.Find( "PauseMenu" ).transform };
                 offsets = new Vector3[menus.Length];
-                // Their places in front of the rig as it came, at the origin, before Awake took it to the hero.
-                for ( var i = 0; i < menus.Length; i++ ) offsets[i] = menus[i].position;
+                // Their places in front of the rig as it came, at the origin, before Awake took it to the hero. Their
+                // buttons ride inside the hero's body: they are triggers, gazed as before but never pushing it.
+                for ( var i = 0; i < menus.Length; i++ ) {
+                    offsets[i] = menus[i].position;
+                    foreach ( var button in menus[i].GetComponentsInChildren<Collider>( true ) ) button.isTrigger = true;
+                }
             }
 
             private void LateUpdate () {

@@ -49,12 +49,24 @@ namespace Selravex.Tests {
 
         [Fact]
         public void DashingIntoBothWeakSpotsWinsWithTheEfficiencyOfTheChaseTime () {
+            // Swimming straight on behind the boss hits neither open weak spot.
             Play.Start( "wait 1", "look LoginButton 2", "wait 1", "look ElraliaButton 2", "wait 2", "look GoButton 3", "wait 4",
-                "look WeakSpotA 30" );
-            Assert.Equal( 1, Boss.numberOfHitsOnBoss );
-            Assert.False( GameObject.Find( "WeakSpotA" ) );
+                "head 0 0 0 28" );
+            Assert.True( GameObject.Find( "WeakSpotA" ).GetComponent<Collider>().enabled );
+            Assert.Equal( 0, Boss.numberOfHitsOnBoss );
 
-            Play.Do( "look WeakSpotB 40", "wait 15" );
+            // The gaze on a spot charges; near the boss the charge finds the spot, the arms aim at it and it locks on;
+            // the gaze's dwell dashes into it.
+            Play.Do( "look WeakSpotA 5.5" );
+            Assert.True( Player.charging );
+            Assert.True( Scene.Get<bool>( Player, "dashTargetLocked" ) );
+            Assert.Same( GameObject.Find( "WeakSpotA" ), Player.armsProceduralAnimation.currentTarget );
+            Play.Do( "look WeakSpotA 0.4" );
+            Assert.True( Player.dashing );
+            Play.Do( "look WeakSpotA 1.5" );
+            Assert.Equal( 1, Boss.numberOfHitsOnBoss );
+
+            Play.Do( "head 0 0 0 24", "look WeakSpotB 3.6", "wait 58" );
 
             Assert.Equal( 2, Boss.numberOfHitsOnBoss );
             Assert.True( goalTime > 8f );
@@ -65,6 +77,20 @@ namespace Selravex.Tests {
             Play.Do( "look ScoreHomeButton 3", "wait 1" );
             Assert.Equal( 0, Play.Scene );
             Assert.Equal( Vector3.zero, GameObject.Find( "PlayerRig" ).transform.position );
+        }
+
+        [Fact]
+        public void PausingPausesTheGameSoundsAndTheResumePlaysThemOn () {
+            Play.Start( "wait 1", "look LoginButton 2", "wait 1", "look ElraliaButton 2", "wait 2", "look GoButton 3", "wait 4" );
+            var ambience = GameObject.Find( "SwimAmbience" ).GetComponent<AudioSource>();
+            Assert.True( ambience.isPlaying );
+
+            Play.Do( "look PauseButton 2", "wait 1" );
+            Assert.False( ambience.isPlaying );
+
+            Play.Do( "look ResumeButton 2", "head 0 0 0 1" );
+            Assert.True( ambience.isPlaying );
+            Assert.False( ambience.mute );
         }
 
         [Fact]
@@ -250,7 +276,7 @@ namespace Selravex.Tests {
             StartGame( "head 0 0 0 25" );
             var builder = UnityEngine.Object.FindObjectOfType<LevelBuilder>();
             var modules = builder.currentModules;
-            Assert.Equal( 4, modules.Length );
+            Assert.Equal( 5, modules.Length );
             for ( var i = 1; i < modules.Length; i++ ) {
                 Assert.True( Vector3.Distance( modules[i - 1].exitSnap.position, modules[i].entrySnap.position ) < 0.01f );
                 Assert.Same( modules[i].entryWaypoint, modules[i - 1].exitWaypoint.nextWaypoint );
@@ -270,6 +296,7 @@ namespace Selravex.Tests {
             var ram = new GameObject( "Ram" ).AddComponent<ObstacleRam>();
             ram.timerForStun = 1f;
             var movement = Boss.GetComponent<BossMovement>();
+            var kept = movement.targetDistance;
 
             ram.PlayerStunsBoss();
             Assert.True( Scene.Get<bool>( movement, "bossIsStunned" ) );
@@ -279,6 +306,8 @@ namespace Selravex.Tests {
             ram.PlayerStunsBoss();
             Play.Do( "wait 0.6" );
             Assert.False( Scene.Get<bool>( movement, "bossIsStunned" ) );
+            // The boss goes back to the distance it kept, so a phase waiting for it goes on.
+            Assert.Equal( kept, movement.targetDistance );
         }
 
         [Fact]

@@ -212,6 +212,9 @@ namespace Elralia.Boss
 
         IEnumerator BossStunned(float stunTime)
         {
+            // The distance kept before the stun is taken back when it ends, so a phase waiting for
+            // it goes on.
+            float distanceBeforeStun = bossMovement.targetDistance;
             if (bossHasBeenStunned)
             {
                 beginStun();
@@ -222,6 +225,7 @@ namespace Elralia.Boss
             if (bossHasBeenStunned)
             {
                 endStun();
+                bossMovement.setTargetDistance(distanceBeforeStun, 2.5f, 10, 1, 10);
             }
 
             yield return null;
@@ -231,8 +235,8 @@ namespace Elralia.Boss
         {
             bossMovement.BossStunned(true, 80);
             bossAnimControl.BossStunned();
-            // While stunned, the creature closes in to 200 units. The distance is not restored
-            // here.
+            // While stunned, the creature closes in to 200 units. BossStunned restores the distance
+            // when the stun ends.
             bossMovement.setTargetDistance(200, 1.5f, 10, 1, 10);
         }
 

@@ -35,7 +35,6 @@ namespace LannoLor.Application.Input.ReticleSystem {
         #region Editor Fields
 
         [SerializeField] private float defaultDwellTime = 1.5f;
-        [SerializeField] private float maxDistance = 100f;
         [SerializeField] private UnityEvent dwellComplete = new UnityEvent();
         [SerializeField] private StateEvent stateChanged = new StateEvent();
 
@@ -102,8 +101,9 @@ namespace LannoLor.Application.Input.ReticleSystem {
         #region Private Methods
 
         /// <summary>
-        /// The nearest collider along the main camera's forward ray, or null while the camera has
-        /// no PhysicsRaycaster. While the raycaster is off, only the menus' UI (a Selectable) is
+        /// The nearest collider along the main camera's forward ray, as far as the camera sees (its
+        /// far clip plane, as the PhysicsRaycaster reaches), or null while the camera has no
+        /// PhysicsRaycaster. While the raycaster is off, only the menus' UI (a Selectable) is
         /// still gazed, as the engine's UI raycasting goes on without it.
         /// </summary>
         private GameObject Cast () {
@@ -112,7 +112,7 @@ namespace LannoLor.Application.Input.ReticleSystem {
             if ( raycaster == null ) return null;
             RaycastHit hit;
             var ray = new Ray( view.transform.position, view.transform.forward );
-            if ( !Physics.Raycast( ray, out hit, maxDistance ) ) return null;
+            if ( !Physics.Raycast( ray, out hit, view.farClipPlane ) ) return null;
             var target = hit.collider.gameObject;
             return raycaster.isActiveAndEnabled || target.GetComponentInParent<Selectable>() != null ? target : null;
         }
