@@ -141,6 +141,10 @@ namespace Selravex.Tests {
             Play.Do( "look PauseButton 3" );
             Assert.Equal( hero, Player.transform.position );
 
+            // The game's objects between the eye and a menu button don't hide it.
+            var inTheWay = new GameObject( "InTheWay" );
+            inTheWay.AddComponent<BoxCollider>();
+            inTheWay.transform.position = Vector3.Lerp( Camera.main.transform.position, GameObject.Find( "ResumeButton" ).transform.position, 0.5f );
             Play.Do( "look ResumeButton 2" );
             Assert.False( GameObject.Find( "PausePanel" ) );
             Assert.All( stopped, b => Assert.True( b.enabled ) );

@@ -104,7 +104,8 @@ namespace LannoLor.Application.Input.ReticleSystem {
         /// The nearest collider along the main camera's forward ray, as far as the camera sees (its
         /// far clip plane, as the PhysicsRaycaster reaches), or null while the camera has no
         /// PhysicsRaycaster. While the raycaster is off, only the menus' UI (a Selectable) is
-        /// still gazed, as the engine's UI raycasting goes on without it.
+        /// still gazed, as the engine's UI raycasting goes on without it: the cast goes on past
+        /// the game's colliders to the nearest Selectable.
         /// </summary>
         private GameObject Cast () {
             var view = Camera.main;
@@ -112,9 +113,14 @@ namespace LannoLor.Application.Input.ReticleSystem {
             if ( raycaster == null ) return null;
             RaycastHit hit;
             var ray = new Ray( view.transform.position, view.transform.forward );
-            if ( !Physics.Raycast( ray, out hit, view.farClipPlane ) ) return null;
-            var target = hit.collider.gameObject;
-            return raycaster.isActiveAndEnabled || target.GetComponentInParent<Selectable>() != null ? target : null;
+            var reach = view.farClipPlane;
+            while ( Physics.Raycast( ray, out hit, reach ) ) {
+                var target = hit.collider.gameObject;
+                if ( raycaster.isActiveAndEnabled || target.GetComponentInParent<Selectable>() != null ) return target;
+                ray.origin = hit.point + ray.direction * 0.01f;
+                reach -= hit.distance + 0.01f;
+            }
+            return null;
         }
 
         /// <summary>
