@@ -15,7 +15,7 @@ namespace Example.Scenes {
     /// <summary>
     /// Scene 1, the Cyborg game: the player's own camera with its weapon, body and HUD, the gameplay manager with its
     /// pools, the drone swarms and the level sequence. Intro → wave 1 (a swarm of three) → wave 2 (drones keep
-    /// coming while the wall cannon stands) → outro → win; the player loses when the drones' shots take all health.
+    /// coming while the wall cannon stands and fires) → outro → win; the player loses when the shots take all health.
     /// </summary>
     public static class Cyborg {
 
@@ -126,7 +126,7 @@ namespace Example.Scenes {
             scene.Add<SpawnFlockingDrone>( swarm, "useID", new[] { 0 } );
             scene.Add<WatchForClear>( watch1, "hideObjects", new[] { wave1 }, "showObjects", new[] { wave2 } );
 
-            var cannon = Cannon( scene, wave2.transform, wave2End );
+            var cannon = Cannon( scene, wave2.transform, wave2End, eye.transform.position );
             scene.Add<ChangeSpawnerObject>( scene.Object( "UseSpawner2", wave2.transform ), "newSpawnerObject", spawner2 );
             scene.Add<SetRangeDroneLimit>( scene.Object( "KeepOneDrone", wave2.transform ), "newInt", 1, "shotController", shots );
             scene.Add<WatchSpawnLimit>( scene.Object( "Reinforce", wave2.transform ), "active", true );
@@ -266,8 +266,11 @@ namespace Example.Scenes {
             return go;
         }
 
-        /// <summary>The wall cannon in wave 2: its housing holds the core the shots damage and the door they don't.</summary>
-        private static GameObject Cannon ( Scene scene, Transform parent, GameObject deathEnable ) {
+        /// <summary>
+        /// The wall cannon in wave 2: its housing holds the core the shots damage and the door they don't; its emitter, in
+        /// front of the core, faces where the player stands.
+        /// </summary>
+        private static GameObject Cannon ( Scene scene, Transform parent, GameObject deathEnable, Vector3 player ) {
             var go = scene.Object( "Cannon", parent, new Vector3( 4f, 3f, 13.5f ) );
             // Kinematic, so the shots' triggers meet it.
             var body = scene.Add<Rigidbody>( go );
@@ -278,11 +281,41 @@ namespace Example.Scenes {
             scene.Add<BoxCollider>( core ).size = new Vector3( 1f, 1f, 0.3f );
             scene.Add<EnemyGazeHandler>( core );
             scene.Add<BoxCollider>( scene.Object( "cannon_door_anim", housing.transform, new Vector3( 0f, 1f, 0f ) ) ).size = new Vector3( 1f, 0.4f, 0.3f );
+            var emitter = scene.Object( "CannonEmitter", go.transform, new Vector3( 0f, 0f, -0.5f ) );
+            emitter.transform.LookAt( player );
+            // Held by an inactive holder, the shot and flash the code copies by plain Instantiate wake at once, as a prefab's do.
+            var prefabs = scene.Object( "CannonPrefabs", null, Vector3.zero, false ).transform;
             scene.Add<CyborgEnemyCannon>( go,
                 "anim", scene.Add<Animator>( go ), "maxHealth", 50,
                 "waitToOpenTime", 1f, "telegraphTime", 0.5f, "waitToAttack", 0.5f, "stayOpenTime", 1f,
                 "doorOpenSound", scene.Add<AudioSource>( go ),
-                "emitter", go.transform, "deathEnable", deathEnable, "disableObject", housing );
+                "emitter", emitter.transform, "projectilePrefab", CannonShot( scene, prefabs ), "muzzleFlashPrefab", CannonMuzzleFlash( scene, prefabs ),
+                "deathEnable", deathEnable, "disableObject", housing );
+            return go;
+        }
+
+        /// <summary>
+        /// The cannon's shot: it flies, ends itself and hurts the player it enters; a kinematic body so its trigger meets the
+        /// player's, on the layer the gaze passes through.
+        /// </summary>
+        private static GameObject CannonShot ( Scene scene, Transform prefabs ) {
+            var go = scene.Object( "CannonShot", prefabs );
+            go.layer = IgnoreRaycastLayer;
+            var rigidbody = scene.Add<Rigidbody>( go );
+            rigidbody.isKinematic = true;
+            rigidbody.useGravity = false;
+            var collider = scene.Add<SphereCollider>( go );
+            collider.radius = 0.2f;
+            collider.isTrigger = true;
+            scene.Add<CyborgEnemyCannonProjectile>( go, "speed", 0.25f, "life", 3f, "damage", 15 );
+            return go;
+        }
+
+        /// <summary>The cannon's muzzle flash: a short burst that ends itself.</summary>
+        private static GameObject CannonMuzzleFlash ( Scene scene, Transform prefabs ) {
+            var go = scene.Object( "CannonMuzzleFlash", prefabs );
+            scene.Add<ParticleSystem>( go, "mainLoop", false, "mainDuration", 0.2f, "mainStartLifetime", 0.1f );
+            scene.Add<ParticleDestroyer>( go );
             return go;
         }
 

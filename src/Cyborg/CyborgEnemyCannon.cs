@@ -7,7 +7,7 @@ using Chronos;
 namespace Cyborg
 {
     /// <summary>
-    /// Wall cannon. It waits, opens, telegraphs and closes on a timeline-timed cycle, and it dies
+    /// Wall cannon. It waits, opens, telegraphs, fires and closes on a timeline-timed cycle, and it dies
     /// when its health runs out.
     /// </summary>
     public class CyborgEnemyCannon : MonoBehaviour
@@ -89,6 +89,8 @@ namespace Cyborg
 
         public void DoRangeAttack()
         {
+            Instantiate(projectilePrefab, emitter.position, emitter.rotation);
+            Instantiate(muzzleFlashPrefab, emitter.position, emitter.rotation);
         }
 
         // Start is called before the first frame update

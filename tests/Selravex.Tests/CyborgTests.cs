@@ -261,6 +261,18 @@ namespace Selravex.Tests {
             Assert.Null( GameObject.Find( "CannonHousing" ) );
         }
 
+        [Fact]
+        public void TheWallCannonsShotFromItsCycleReachesThePlayerAndCostsItsDamage () {
+            Play.Start( ToTheSwarm );
+            var cannon = GameObject.Find( "Level" ).transform.Find( "Wave2/Cannon" ).GetComponent<CyborgEnemyCannon>();
+            cannon.transform.parent.gameObject.SetActive( true );
+            // The cycle fires 2 s in; the shot then flies some 14 m from the wall to the player, for about 1 s.
+            Play.Do( "wait 2.1" );
+            var health = Player.CurrentHp;
+            Play.Do( "wait 1.5" );
+            Assert.Equal( health - cannon.projectilePrefab.GetComponent<CyborgEnemyCannonProjectile>().damage, Player.CurrentHp );
+        }
+
         #endregion
 
         #region Score and end
