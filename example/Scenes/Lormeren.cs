@@ -68,11 +68,13 @@ namespace Example.Scenes {
             var crosshair = scene.Add<UnityEngine.Animator>( scene.Object( "Crosshair", player.transform, new Vector3( 0f, 1.1f, 1.5f ) ) );
 
             // The rubber band: zones around the player's car tell a rival where it is, and its table sets its speed.
+            // Each zone rides with the car on a kinematic body of its own, so the zones never count as the car.
             var zones = new[] { TriggerPosition.NearInFront, TriggerPosition.MiddleInFront, TriggerPosition.FarInFront,
                 TriggerPosition.NearBehind, TriggerPosition.MiddleBehind, TriggerPosition.FarBehind };
             for ( var i = 0; i < zones.Length; i++ ) {
                 var ahead = i < 3 ? 1f : -1f;
                 var zone = Zone( scene, zones[i].ToString(), player.transform, new Vector3( 0f, 1f, ahead * ( 12f + 20f * ( i % 3 ) ) ), new Vector3( 40f, 3f, 20f ) );
+                scene.Add<Rigidbody>( zone ).isKinematic = true;
                 scene.Add<CarAiSpeedModifier>( zone, "triggerPosition", zones[i] );
             }
 

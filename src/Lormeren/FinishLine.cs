@@ -8,7 +8,8 @@ namespace Lormeren
 {
     /// <summary>
     /// The finish line. The first car over it ends the race: the player's car wins, a rival's
-    /// loses. The line then goes, the player's car stops and raceEnded is raised.
+    /// loses. The line then goes, the player's car stops out of the race (no car can hit it, so its
+    /// health and the result stay) and raceEnded is raised.
     /// </summary>
     [RequireComponent(typeof(InteractionEvents))]
     public class FinishLine : MonoBehaviour
@@ -37,6 +38,7 @@ namespace Lormeren
 
             gameObject.SetActive(false);
             carUserControl.GetComponent<Rigidbody>().isKinematic = true;
+            carUserControl.GetComponent<Collider>().enabled = false;
             raceEnded.Invoke();
 
             if (other.gameObject == carUserControl.gameObject)

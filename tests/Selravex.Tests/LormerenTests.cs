@@ -164,6 +164,22 @@ namespace Selravex.Tests {
             Assert.NotNull( GameObject.Find( "LormerenScore/WinView" ) );
         }
 
+        // Issue 24: a rival running into the car stopped on the line after the win changes neither its health nor the win.
+        [Fact]
+        public void WonRaceStaysWonWhenARivalHitsTheStoppedCar () {
+            Race( "head 0 0 0 3" );
+            var health = Find<ObjectHealth>( "PlayerCar" );
+            health.Health -= 750;
+            Car.position = new Vector3( 0f, 0f, Example.Scenes.Lormeren.Finish - 1.5f );
+            Play.Do( "wait 0.1" );
+            GameObject.Find( "Rival1" ).transform.position = new Vector3( 0f, 0f, Example.Scenes.Lormeren.Finish - 8f );
+            Play.Do( "wait 3" );
+
+            Assert.Equal( 250, health.Health );
+            Assert.True( App.LastScore.Win );
+            Assert.Equal( 25, App.LastScore.EfficiencyValue );
+        }
+
         [Fact]
         public void RivalsTakeSpeedFromTheirPlaceAroundThePlayer () {
             Race( "head 0 0 0 3" );
@@ -177,10 +193,13 @@ namespace Selravex.Tests {
 
         [Fact]
         public void DownForceStripBoostsForItsSecondsThenRestores () {
+            // The car itself sets it off at the strip (z 58-62), not the rubber-band zones it carries.
             Race( "head 0 0 0 3.6" );
             var car = Find<CarController>( "PlayerCar" );
+            Assert.Equal( 100f, Example.Host.Scene.Get<float>( car, "downforce" ) );
+            Play.Do( "head 0 0 0 0.8" );
             Assert.Equal( 300f, Example.Host.Scene.Get<float>( car, "downforce" ) );
-            Play.Do( "head 0 0 0 2.5" );
+            Play.Do( "head 0 0 0 2" );
             Assert.Equal( 100f, Example.Host.Scene.Get<float>( car, "downforce" ) );
         }
 
