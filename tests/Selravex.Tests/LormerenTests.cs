@@ -164,7 +164,7 @@ namespace Selravex.Tests {
             Assert.NotNull( GameObject.Find( "LormerenScore/WinView" ) );
         }
 
-        // Issue 24: a rival running into the car stopped on the line after the win changes neither its health nor the win.
+        // A rival running into the car stopped on the line after the win changes neither its health nor the win.
         [Fact]
         public void WonRaceStaysWonWhenARivalHitsTheStoppedCar () {
             Race( "head 0 0 0 3" );
