@@ -42,11 +42,15 @@ namespace Example.Scenes {
             RenderSettings.fogColor = new Color( 0.1f, 0.3f, 0.4f, 1f );
             RenderSettings.fogDensity = 0.004f;
             var manager = scene.Add<ElraliaGameManager>( scene.Object( "ElraliaGameManager" ) );
-            var level = scene.Object( "AM_LevelController" );
             var builder = scene.Object( "LevelBuilder", null, new Vector3( 0f, 0f, 750f ) );
             var character = scene.Object( "AM_Character", null, new Vector3( 0f, 0f, -10f ) );
             var start = Module( scene, "StartModule", new Vector3( 0f, 0f, 350f ), true, ModuleType.Tunnel );
-            var boss = scene.Object( "Boss_Blockout" );
+            // The boss wakes after the hero, whom its weak spots' indicators and fish spawner look for at wake. It shares
+            // a holder with the level controller, ahead of it: the spawner finds the controller at wake, and the boss's
+            // movement takes the game's start before the controller starts phase one, however long the pre-level menu waits.
+            var gameplay = scene.Object( "Gameplay" );
+            var boss = scene.Object( "Boss_Blockout", gameplay.transform );
+            var level = scene.Object( "AM_LevelController", gameplay.transform );
             var path = scene.Object( "BossPath" );
 
             // The hero: its body holds the camera even while the rig catches up with it, and the menus it carries.
@@ -120,6 +124,8 @@ namespace Example.Scenes {
                 "phaseZeroFogColor", new Color( 0.1f, 0.3f, 0.4f, 1f ), "phaseZeroFogDensity", 0.004f,
                 "phaseOneFogColor", new Color( 0.1f, 0.3f, 0.4f, 1f ), "phaseOneFogDensity", 0.004f,
                 "phaseTwoFogColor", new Color( 0.2f, 0.4f, 0.5f, 1f ), "phaseTwoFogDensity", 0.002f );
+            // The hero wakes before the level controller, so it is given it rather than looking for it.
+            Scene.Set( player, "AM_LevelControl_Ref", controller );
 
             // The boss: moved along its path's carrier, two weak spots toward its tail, the tail, and its hazards.
             boss.layer = Boss;
@@ -331,7 +337,11 @@ namespace Example.Scenes {
         }
 
         private static GameObject Goo ( Scene scene ) {
-            return Template( scene, "GooBlob", go => scene.Add<GooBlob>( go, "gooParticles", Fx( scene, go, true, 2f ) ), true );
+            return Template( scene, "GooBlob", go => {
+                go.layer = Damage;
+                Sphere( scene, go, 4f );
+                scene.Add<GooBlob>( go, "gooParticles", Fx( scene, go, true, 2f ) );
+            }, true );
         }
 
         private static BossProjectileSpawn Spawner ( Scene scene, string name, Transform boss, GameObject prefab ) {

@@ -49,9 +49,12 @@ namespace Selravex.Tests {
 
         [Fact]
         public void DashingIntoBothWeakSpotsWinsWithTheEfficiencyOfTheChaseTime () {
-            // Swimming straight on behind the boss hits neither open weak spot.
+            // The gaze steers the boosted hero into the boss's goo, which knocks it back; swimming straight on behind the
+            // boss hits neither open weak spot.
             Play.Start( "wait 1", "look LoginButton 2", "wait 1", "look ElraliaButton 2", "wait 2", "look GoButton 3", "wait 4",
-                "head 0 0 0 28" );
+                "head 0 0 0 1", "look GooBlob(Clone) 1.6" );
+            Assert.True( Scene.Get<bool>( Player, "knockedBack" ) );
+            Play.Do( "head 0 0 0 27" );
             Assert.True( GameObject.Find( "WeakSpotA" ).GetComponent<Collider>().enabled );
             Assert.Equal( 0, Boss.numberOfHitsOnBoss );
 
@@ -66,7 +69,7 @@ namespace Selravex.Tests {
             Play.Do( "look WeakSpotA 1.5" );
             Assert.Equal( 1, Boss.numberOfHitsOnBoss );
 
-            Play.Do( "head 0 0 0 24", "look WeakSpotB 3.6", "wait 58" );
+            Play.Do( "head 0 0 0 22", "look WeakSpotB 3.6", "wait 58" );
 
             Assert.Equal( 2, Boss.numberOfHitsOnBoss );
             Assert.True( goalTime > 8f );
@@ -77,6 +80,19 @@ namespace Selravex.Tests {
             Play.Do( "look ScoreHomeButton 3", "wait 1" );
             Assert.Equal( 0, Play.Scene );
             Assert.Equal( Vector3.zero, GameObject.Find( "PlayerRig" ).transform.position );
+        }
+
+        [Fact]
+        public void WaitingAtThePreLevelMenuBeforeGoStillDrawsTheBossBackToTheChaseAndTimesOut () {
+            Play.Start( "wait 1", "look LoginButton 2", "wait 1", "look ElraliaButton 2", "wait 6", "look GoButton 3", "wait 4",
+                "head 0 0 0 8" );
+            // Past its 8 s mark at the start, the boss drew back to 550 and closes in.
+            Assert.InRange( Boss.GetComponent<BossMovement>().targetDistance, 500f, 549f );
+
+            Play.Do( "head 0 0 0 78", "wait 20" );
+            Assert.True( goalTime >= 90f );
+            Assert.False( App.LastScore.Win );
+            Assert.True( GameObject.Find( "ElraLiaScore" ).transform.Find( "FailView" ).gameObject.activeSelf );
         }
 
         [Fact]
