@@ -244,11 +244,15 @@ namespace Selravex.Tests {
         }
 
         [Fact]
-        public void TheWallCannonCyclesAndDiesIntoItsDeathObjectButNotThroughItsDoor () {
+        public void TheWallCannonCyclesFiresAndDiesIntoItsDeathObjectButNotThroughItsDoor () {
             Play.Start( ToTheSwarm );
             var cannon = GameObject.Find( "Level" ).transform.Find( "Wave2/Cannon" ).GetComponent<CyborgEnemyCannon>();
             cannon.transform.parent.gameObject.SetActive( true );
-            Play.Do( "wait 3.5" );
+            // The cycle fires 2 s in; the shot then flies some 14 m from the wall to the player and costs its damage.
+            Play.Do( "wait 2.1" );
+            var health = Player.CurrentHp;
+            Play.Do( "wait 1.4" );
+            Assert.Equal( health - cannon.projectilePrefab.GetComponent<CyborgEnemyCannonProjectile>().damage, Player.CurrentHp );
             Assert.Equal( new[] { "Cannon:cannonOpen", "Cannon:telegraph", "Cannon:cannonClose" }, commanded.FindAll( c => c.StartsWith( "Cannon:" ) ).GetRange( 0, 3 ) );
 
             var door = cannon.transform.Find( "CannonHousing/cannon_door_anim" );
@@ -259,18 +263,6 @@ namespace Selravex.Tests {
             Play.Do( "wait 0.2" );
             Assert.True( GameObject.Find( "Wave2End" ) != null );
             Assert.Null( GameObject.Find( "CannonHousing" ) );
-        }
-
-        [Fact]
-        public void TheWallCannonsShotFromItsCycleReachesThePlayerAndCostsItsDamage () {
-            Play.Start( ToTheSwarm );
-            var cannon = GameObject.Find( "Level" ).transform.Find( "Wave2/Cannon" ).GetComponent<CyborgEnemyCannon>();
-            cannon.transform.parent.gameObject.SetActive( true );
-            // The cycle fires 2 s in; the shot then flies some 14 m from the wall to the player, for about 1 s.
-            Play.Do( "wait 2.1" );
-            var health = Player.CurrentHp;
-            Play.Do( "wait 1.5" );
-            Assert.Equal( health - cannon.projectilePrefab.GetComponent<CyborgEnemyCannonProjectile>().damage, Player.CurrentHp );
         }
 
         #endregion
