@@ -40,7 +40,7 @@ namespace BelraRex
 			if (material != null)
 			{
 				// Offset from zero 
-				offset = new Vector2(Mathf.Repeat(offset.x + playbackSpeed * Time.deltaTime, columnsAndRows.x), Mathf.Repeat(offset.y + playbackSpeedDividedByColumnsAndRows.y * Time.deltaTime, columnsAndRows.y));
+				offset = new Vector2(Mathf.Repeat(offset.x + playbackSpeed * Time.deltaTime, columnsAndRows.x), Mathf.Repeat(offset.y + playbackSpeedDividedByColumnsAndRows.x * Time.deltaTime, columnsAndRows.y));
 
 				// Apply to our material
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using BelraRex;
 using Chronos;
 using Common;
 using LannoLor.Application.Pools;
@@ -229,6 +230,20 @@ namespace Selravex.Tests {
             Assert.False( GameObject.Find( "Torch" ).GetComponent<Light>().enabled );
             Assert.Null( GameObject.Find( "Both" ) );
             Assert.Equal( 1, Count( log, "NullReferenceException" ) );
+        }
+
+        [Fact]
+        public void AFlipbookWithMoreColumnsThanRowsMovesToTheNextRowOncePerPassAlongTheColumns () {
+            Engine.Reset();
+            var go = new GameObject( "Sheet" );
+            go.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material( (Shader)null ) };
+            var flipbook = go.AddComponent<AnimateTiledTexture>();
+            flipbook.columnsAndRows = new Vector2( 4f, 2f );
+            flipbook.playbackSpeed = 8f;
+
+            // 8 frames a second: at 0.7 s the sixth frame, column 1 of row 1.
+            Engine.Run( 0.7f );
+            Assert.Equal( new Vector2( 0.25f, 0.5f ), go.GetComponent<Renderer>().material.mainTextureOffset );
         }
 
         [Fact]
