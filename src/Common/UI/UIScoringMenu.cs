@@ -70,16 +70,19 @@ namespace Common.UI
           return;
         }
         
-        // GameIndex counts from 1, with no range check here; e.g. index 2 selects
-        // winLooseViews[1].
+        // GameIndex counts from 1; e.g. index 2 selects winLooseViews[1]. An index outside the
+        // array (a level without a menu at the countdown) shows no view.
         int index = ApplicationManager.GetActiveLevel<SelravexActiveLevel>().GameIndex - 1;
-        var winLooseView = winLooseViews[index];
-        winLooseView.gameObject.SetActive(true);
         SelravexScore hs = ApplicationManager.ScoringManager.GetLastScore<SelravexScore>();
         // A missing score counts as a fail.
         win = hs != null && hs.Win;
-        winLooseView.FailView.SetActive(!win);
-        winLooseView.WinView.SetActive(win);
+        if (index > -1 && index < winLooseViews.Length)
+        {
+          var winLooseView = winLooseViews[index];
+          winLooseView.gameObject.SetActive(true);
+          winLooseView.FailView.SetActive(!win);
+          winLooseView.WinView.SetActive(win);
+        }
         
         // If the cube is already on, no FinishedTransition will come, so the arrival is handled
         // directly.
