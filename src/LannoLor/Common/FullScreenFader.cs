@@ -109,10 +109,12 @@ namespace LannoLor.Common {
             if ( !fadeOut ) {
                 fading = false;
             }
-            // The callback is cleared after running so it never fires twice.
+            // The callback is cleared before running so it never fires twice, and a fade it
+            // starts keeps its own callback.
             if ( onFadeComplete != null ) {
-                onFadeComplete.Invoke();
+                var onComplete = onFadeComplete;
                 onFadeComplete = null;
+                onComplete.Invoke();
             }
         }
 
