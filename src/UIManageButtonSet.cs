@@ -13,6 +13,17 @@ public class UIManageButtonSet : MonoBehaviour
     {
     }
 
+    private void OnDisable()
+    {
+        // Deactivating the object ends a pending show or hide, so its handle is cleared for later
+        // requests.
+        if (!gameObject.activeInHierarchy)
+        {
+            currentShowDelayProcess = null;
+            currentHideDelayProcess = null;
+        }
+    }
+
     /// <summary>
     /// Waits delayTime seconds, then flashes every assigned button in the set. Null entries are
     /// skipped.
