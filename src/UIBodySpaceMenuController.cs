@@ -68,8 +68,10 @@ public class UIBodySpaceMenuController : MonoBehaviour {
 
 	void scrollBackgroundOffset ()
 	{
-		// Scrolls the background half a texture height per second; needs menuBackground set, or
-		// this throws every frame.
+		// Scrolls the background half a texture height per second; without a menuBackground there
+		// is nothing to scroll.
+		if (menuBackgroundMaterial == null)
+			return;
 		menuBackgroundMaterial.mainTextureOffset = new Vector2 (0, menuBackgroundMaterial.mainTextureOffset.y - 0.5f * Time.deltaTime);
 	}
 
