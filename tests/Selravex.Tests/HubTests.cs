@@ -78,6 +78,34 @@ namespace Selravex.Tests {
         }
 
         [Fact]
+        public void AButtonSetSwitchedOffWhileItsShowWaitsShowsOnALaterRequest () {
+            Play.Start( "wait 1" );
+            var home = GameObject.Find( "HomeButtons" );
+            var set = home.GetComponent<UIManageButtonSet>();
+            set.showButtons( 0.5f );
+            home.SetActive( false );
+            home.SetActive( true );
+
+            set.showButtons( 0f );
+            Play.Do( "wait 1" );
+            Assert.True( Background( "CyborgButton" ).activeSelf );
+        }
+
+        [Fact]
+        public void AGazeMenuWithoutABackgroundFollowsTheHeadWithoutErrors () {
+            Play.Start( "wait 0.1" );
+            UIBodySpaceMenuController menu = null;
+            var log = Play.Logged( () => {
+                menu = new GameObject( "BareMenu" ).AddComponent<UIBodySpaceMenuController>();
+                menu.maxDelta = 0.5f;
+                Play.Do( "head 40 0 0 2" );
+            } );
+
+            Assert.DoesNotContain( "Exception", log );
+            Assert.Equal( 40f, menu.transform.eulerAngles.y, 1 );
+        }
+
+        [Fact]
         public void AFlashingButtonTakesNoGazeAndNoClicks () {
             Play.Start( "look LoginButton 1.6" );
             var cyborg = GameObject.Find( "CyborgButton" ).GetComponent<UIBatComputerButton>();

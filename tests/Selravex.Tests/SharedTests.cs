@@ -5,6 +5,7 @@ using System.Reflection;
 using Chronos;
 using Common;
 using Common.Game;
+using Common.Scripts.Audio;
 using Common.Scripts.Game;
 using Common.Time;
 using Common.UI;
@@ -14,6 +15,7 @@ using DarkTonic.MasterAudio;
 using Example.Host;
 using LannoLor.Application.Game;
 using LannoLor.Application.UI.Pausing;
+using LannoLor.Common;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -258,6 +260,18 @@ namespace Selravex.Tests {
             Assert.False( GameObject.Find( "NextButton" ).GetComponent<Button>().interactable );
         }
 
+        [Fact]
+        public void ALevelWithoutAViewOfItsOwnStillBringsUpTheScoreScreen () {
+            // The test's game stands in for the hub: game index 0, no pre-level menu and no win/fail view.
+            App.Scenes[(int)SelravexGame.BelraRex] = Build;
+            Play.Start( "wait 1" );
+            Game.End( true, 80 );
+            Play.Do( "wait 3.5" );
+            Assert.True( GameObject.Find( "ReplayButton" ).GetComponent<Button>().interactable );
+            Assert.True( GameObject.Find( "NextButton" ).GetComponent<Button>().interactable );
+            Assert.Null( GameObject.Find( "FlashScore" ) );
+        }
+
         // ---- Audio ----
 
         [Fact]
@@ -323,6 +337,35 @@ namespace Selravex.Tests {
                 if ( chirp.isPlaying ) heard.Add( "chirp" );
             }
             Assert.Equal( 2, heard.Count );
+        }
+
+        [Fact]
+        public void TheRandomChatterStartsAgainAfterItsObjectWasSwitchedOffAndOn () {
+            Play.Start( "wait 1", "look LoginButton 2" );
+            var sounds = GameObject.Find( "HubSounds" );
+            var beep = GameObject.Find( "ComputerBeep" ).GetComponent<AudioSource>();
+            var chirp = GameObject.Find( "ComputerChirp" ).GetComponent<AudioSource>();
+            sounds.SetActive( false );
+            sounds.SetActive( true );
+            beep.Stop();
+            chirp.Stop();
+
+            sounds.GetComponent<MasterAudioEventRandom>().StartRandom();
+            Assert.True( beep.isPlaying || chirp.isPlaying );
+        }
+
+        // ---- Fading ----
+
+        [Fact]
+        public void AFadeStartedFromAFadesCallbackKeepsItsOwnCallback () {
+            Engine.Reset();
+            var fader = new GameObject( "Fader" ).AddComponent<FullScreenFader>();
+            fader.fadeDuration = 0.2f;
+            var done = false;
+            fader.FadeOut( () => fader.FadeIn( () => done = true ) );
+            Engine.Run( 1f );
+            Assert.True( done );
+            Assert.False( fader.Fading );
         }
 
         // ---- Slow motion and time ----

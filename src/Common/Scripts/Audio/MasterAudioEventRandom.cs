@@ -68,6 +68,16 @@ namespace Common.Scripts.Audio
             StopRandom();
         }
 
+        private void OnDisable()
+        {
+            // Deactivating the object ends the loop, so its handle is cleared and StartRandom can
+            // start it again.
+            if (!gameObject.activeInHierarchy)
+            {
+                activeProcess = null;
+            }
+        }
+
         private void StopRandom()
         {
             if (activeProcess != null)
