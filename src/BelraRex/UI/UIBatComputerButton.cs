@@ -144,6 +144,10 @@ namespace BelraRex.UI
                 currentDecayProcess = null;
             }
 
+            // An earlier dwell still running (its exit was ignored) is replaced, not doubled.
+            if (currentDwellProcess != null)
+                StopCoroutine(currentDwellProcess);
+
             currentDwellProcess = StartCoroutine(ProcessDwell(customDwellTime));
         }
 
@@ -213,6 +217,10 @@ namespace BelraRex.UI
                 StopCoroutine(currentDwellProcess);
                 currentDwellProcess = null;
             }
+
+            // Likewise an earlier decay still running (its enter was ignored) is replaced.
+            if (currentDecayProcess != null)
+                StopCoroutine(currentDecayProcess);
 
             currentDecayProcess = StartCoroutine(ProcessDecay(customDwellTime));
         }
