@@ -111,8 +111,10 @@ namespace Common.UI.EndGame
         case SelravexGame.PelveTor:
           logoImage.sprite = wwLogo;
           break;
-        // BelraRex has no logo of its own here and shares the Lormeren sprite with any unlisted game.
         case SelravexGame.BelraRex:
+          logoImage.sprite = belrarexLogo;
+          break;
+        // Any unlisted game shares the Lormeren sprite.
         default:
           logoImage.sprite = lormerenLogo;
           break;
