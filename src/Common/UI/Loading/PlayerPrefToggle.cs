@@ -30,8 +30,8 @@ namespace Common.UI.Loading
           return;
         this.preference = this.applicationManager.PlayerPrefsManager.GetPreference<bool>(this.preferenceKey);
         this.Toggle.isOn = this.preference.Value;
-        // Each non-null assignment adds one more listener, so assigning twice saves every change
-        // twice.
+        // The listener of an earlier assignment is removed first, so each change is saved once.
+        this.Toggle.onValueChanged.RemoveListener(this.ToggleChanged);
         this.Toggle.onValueChanged.AddListener(this.ToggleChanged);
       }
     }
