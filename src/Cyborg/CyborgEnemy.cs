@@ -44,6 +44,8 @@ namespace Cyborg
 
         public bool randomWaitBegin;
         public bool randomDuration;
+        float configuredShieldWaitBegin;
+        float configuredShieldDuration;
 
 
         public bool mightUseShield;
@@ -226,6 +228,13 @@ namespace Cyborg
 
 
 
+        void Awake()
+        {
+            // The serialized timings, kept as the ranges each spawn rolls from.
+            configuredShieldWaitBegin = shieldWaitBegin;
+            configuredShieldDuration = shieldDuration;
+        }
+
         void OnEnable()
         {
             // Requires a parent transform. The Animator on it may be missing, and Update checks
@@ -249,6 +258,9 @@ namespace Cyborg
 
 
 
+            // A counter stopped by the last disable never cleared its flag, so each enable starts
+            // its own.
+            shieldCounterStarted = false;
             if (forcePermanentShield == true)
             {
                 shieldOn = true;
@@ -259,6 +271,7 @@ namespace Cyborg
                 // Gives a one-in-three chance that the shield never cycles for this spawn.
                 if (mightUseShield == true)
                 {
+                    shieldDestroyed = false;
                     chanceOfShieldUse = UnityEngine.Random.Range(0, 3);
                     if (chanceOfShieldUse == 0) //worst chance
                     {
@@ -268,14 +281,13 @@ namespace Cyborg
 
                 if (randomWaitBegin == true)
                 {
-                    // This overwrites the serialized value. Because of that, each later enable
-                    // rolls from a range that has already shrunk.
-                    shieldWaitBegin = UnityEngine.Random.Range(0.0f, shieldWaitBegin);
+                    // Each enable rolls again from the serialized value.
+                    shieldWaitBegin = UnityEngine.Random.Range(0.0f, configuredShieldWaitBegin);
                 }
 
                 if (randomDuration == true)
                 {
-                    shieldDuration = UnityEngine.Random.Range(0.0f, shieldDuration);
+                    shieldDuration = UnityEngine.Random.Range(0.0f, configuredShieldDuration);
                 }
 
 
@@ -285,15 +297,12 @@ namespace Cyborg
 
             }
 
-            if (neverFire == false)
+            // Looks up the player by the MainCamera tag, also for an enemy that never fires,
+            // since the range check and the cleanup use it. That object must carry a CyborgPlayer.
+            player = (GameObject.FindGameObjectWithTag("MainCamera")).GetComponent<CyborgPlayer>();
+            if (player == null)
             {
-                // Looks up the player by the MainCamera tag. That object must carry a
-                // CyborgPlayer.
-                player = (GameObject.FindGameObjectWithTag("MainCamera")).GetComponent<CyborgPlayer>();
-                if (player == null)
-                {
-                    Debug.LogError("CyborgEnemy.cs: Start(): player is null");
-                }
+                Debug.LogError("CyborgEnemy.cs: Start(): player is null");
             }
 
 
@@ -514,6 +523,7 @@ namespace Cyborg
 
         void MeleeAttackCooldown()
         {
+            canAttack = true;
             if (inRange == true)
             {
                 MeleeAttack();
