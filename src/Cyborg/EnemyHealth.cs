@@ -46,9 +46,9 @@ namespace Cyborg
 				componentRef.currentHealth -= amount;
 				if (GetComponentInChildren<TextMesh>())
 				{
-					// Shows this component's currentHealth, which differs from componentRef's when
-					// mainObject is another object.
-					healthDisplay.text = currentHealth.ToString();
+					// Shows the damaged component's health, which is another object's when
+					// mainObject is set.
+					healthDisplay.text = componentRef.currentHealth.ToString();
 				}
 			}
 		}
@@ -65,8 +65,11 @@ namespace Cyborg
 				usingObject = mainObject;
 			}
 			componentRef = usingObject.GetComponent<EnemyHealth>();
-			// Thresholds are not reset here, so one-time entries already triggered stay done after
-			// the object is pooled and re-enabled.
+			// One-time thresholds are reset with the health, so a pooled enemy shows them again.
+			foreach (instanceList ie in InstanceList)
+			{
+				ie.alreadyDid = false;
+			}
 			currentHealth = startingHealth;
 			if (GetComponentInChildren<TextMesh>())
 			{
