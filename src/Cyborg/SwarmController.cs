@@ -140,9 +140,9 @@ namespace Cyborg
                 DroneDestroyed(activeDrones.Count);
             }
 
-            // When the last drone is gone, the group reports to the manager and returns to its
-            // pool.
-            if (activeDrones.Count == 0)
+            // When the last drone is gone and none is left to spawn, the group reports to the
+            // manager and returns to its pool.
+            if (activeDrones.Count == 0 && activeProcess == null)
             {
                 activeDrones.Clear();
                 DroneSwarmManager.Instance.GroupFinished(this);
@@ -210,6 +210,13 @@ namespace Cyborg
 
             // Cleared so the next Spawn knows no coroutine is running.
             activeProcess = null;
+
+            // Drones that were all gone before the spawning ended finish the group here.
+            if (activeDrones.Count == 0)
+            {
+                DroneSwarmManager.Instance.GroupFinished(this);
+                SelfDeSpawn();
+            }
         }
 
         #endregion
