@@ -78,6 +78,15 @@ namespace Cyborg
             }
         }
 
+        /// <summary>
+        /// A disable ends the pending wait, so the next Update after an enable starts a new one.
+        /// </summary>
+        void OnDisable()
+        {
+            StopAllCoroutines();
+            timerRunning = false;
+        }
+
         IEnumerator TimedSelect()
         {
             yield return timeline.WaitForSeconds(delay);
