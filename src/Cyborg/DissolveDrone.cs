@@ -22,11 +22,11 @@ namespace Cyborg
 
         void Update()
         {
-            // Elapsed time is clamped to one second, so the dissolve amount tops out at
-            // dissolveSpeed.
-            float timeTimer = Mathf.Clamp(Time.timeSinceLevelLoad - initializationTime, 0.0f, 1.0f);
+            // The dissolve amount grows at dissolveSpeed per second and is clamped to full, so a
+            // slow speed still finishes.
+            float timeTimer = Mathf.Clamp((Time.timeSinceLevelLoad - initializationTime) * dissolveSpeed, 0.0f, 1.0f);
 
-            rend.material.SetFloat("_DissolveAmount", timeTimer * dissolveSpeed);
+            rend.material.SetFloat("_DissolveAmount", timeTimer);
         }
     }
 }
