@@ -83,9 +83,9 @@ namespace Cyborg
 		/// </summary>
 		private void Update()
 		{
-			// Uses <=, so totalCount + 1 drones are spawned. doNext blocks a second coroutine
-			// until CreateDrone sets it again.
-			if (doNext && counter <= totalCount)
+			// Spawns totalCount drones. doNext blocks a second coroutine until CreateDrone sets it
+			// again.
+			if (doNext && counter < totalCount)
 			{
 				StartCoroutine(DelayedEnableDrone(UnityEngine.Random.Range(0.0f, delayMax)));
 				doNext = false;
