@@ -290,7 +290,6 @@ namespace Cyborg
 		{
 			Vector3 targetVec = transform.position;
 			Vector3 cameraVec = (OSIndicator.manager as OffScreenIndicatorManagerVR).indicatorsParentObj.transform.position;
-			bool active = false;
 
 			// The indicator parent's position, used as a plane through it facing the player.
 			cameraVec = new Ray(cameraVec, targetVec - cameraVec).GetPoint(0f);
@@ -305,15 +304,9 @@ namespace Cyborg
 					var raycastPoint = ray.GetPoint(dist);
 					if (Vector3.Distance(cameraVec, raycastPoint) > (OSIndicator.manager as OffScreenIndicatorManagerVR).radius) {
 						OSIndicator.AddIndicator(proj.transform, 0);
-						active = true;
 					} else {
 						OSIndicator.RemoveIndicator(proj.transform);
 					}
-				}
-				// The loop stops after the first indicator added, so later projectiles are not
-				// checked this frame.
-				if (active) {
-					break;
 				}
 			}
 		}
