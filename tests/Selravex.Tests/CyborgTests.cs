@@ -135,6 +135,12 @@ namespace Selravex.Tests {
             Assert.NotNull( GameObject.Find( "DroneWreck(Clone)" ) );
             Assert.Equal( 100, Score );
             Assert.Contains( "CyborgWeapon:stop", commanded );
+
+            // A slow wreck dissolves all the way too, in 1 / dissolveSpeed seconds.
+            var wreck = GameObject.Find( "DroneWreck(Clone)" );
+            wreck.GetComponent<DissolveDrone>().dissolveSpeed = 0.5f;
+            Play.Do( "wait 2.1" );
+            Assert.Equal( 1f, wreck.GetComponent<MeshRenderer>().material.GetFloat( "_DissolveAmount" ) );
         }
 
         [Fact]
@@ -154,6 +160,58 @@ namespace Selravex.Tests {
             Assert.Contains( "Drone(Clone):shieldDamaged", commanded );
             shield.takeDamage( 10 );
             Assert.True( cyborgEnemy.shieldDestroyed );
+        }
+
+        [Fact]
+        public void APooledDroneStartsItsShieldWaitAgainAndRollsItsShieldFromTheSetTimingAtEachSpawn () {
+            Play.Start( ToTheSwarm );
+            var swarms = DroneSwarmManager.Instance;
+            var enemy = GameObject.Find( "Enemy" ).GetComponent<CyborgEnemy>();
+            enemy.shieldWaitBegin = 1f;
+            enemy.shieldRepeat = true;
+            Play.Do( "wait 0.5" );
+            // Despawned in the wait, the drone is the pool's next.
+            enemy.parentObject.GetComponent<DroneMovement>().SelfDeSpawn();
+            swarms.ActivateGroup( 1 );
+            Play.Do( "wait 1.1" );
+            Assert.True( enemy.shieldOn );
+
+            // Drones made from here might use a shield and wait up to 8 s for it.
+            var prefab = swarms.mainPrefab.transform.Find( "Enemy" ).GetComponent<CyborgEnemy>();
+            prefab.mightUseShield = true;
+            prefab.randomWaitBegin = true;
+            prefab.shieldWaitBegin = 8f;
+            swarms.ActivateGroup( 1 );
+            Play.Do( "wait 0.05" );
+            var drone = new List<DroneMovement>( swarms.ActiveGroups[swarms.ActiveGroups.Count - 1].ActiveDrones )[0];
+            enemy = drone.transform.Find( "Enemy" ).GetComponent<CyborgEnemy>();
+            var rolls = new List<bool>();
+            var waits = 0f;
+            for ( var i = 0; i < 12; i++ ) {
+                drone.SelfDeSpawn();
+                swarms.ActivateGroup( 1 );
+                Play.Do( "wait 0.05" );
+                rolls.Add( enemy.shieldDestroyed );
+                if ( i >= 6 ) waits += enemy.shieldWaitBegin;
+            }
+            // A spawn without a shield is followed by one with it, and the waits keep their range.
+            Assert.Contains( true, rolls );
+            Assert.Contains( false, rolls.GetRange( rolls.IndexOf( true ), rolls.Count - rolls.IndexOf( true ) ) );
+            Assert.InRange( waits / 6, 1.5f, 8f );
+        }
+
+        [Fact]
+        public void ADroneMadeToNeverFireStillScoresWhenKilled () {
+            Play.Start( ToTheSwarm );
+            var swarms = DroneSwarmManager.Instance;
+            swarms.mainPrefab.transform.Find( "Enemy" ).GetComponent<CyborgEnemy>().neverFire = true;
+            swarms.ActivateGroup( 1 );
+            Play.Do( "wait 0.05" );
+            var pair = swarms.ActiveGroups[1];
+            new List<DroneMovement>( pair.ActiveDrones )[0].transform.Find( "Enemy" ).GetComponent<EnemyHealth>().takeDamage( 40 );
+            Play.Do( "wait 0.1" );
+            Assert.Single( pair.ActiveDrones );
+            Assert.Equal( 100, Score );
         }
 
         [Fact]
@@ -241,6 +299,36 @@ namespace Selravex.Tests {
             Assert.False( controller.gameObject.activeSelf );
             Play.Do( "wait 0.02" );
             Assert.True( ShotController.Instance.allKilled );
+        }
+
+        [Fact]
+        public void AGroupWhoseFirstDronesFallBeforeTheNextAreSpawnedSpawnsTheRestAndEndsWithTheLast () {
+            Play.Start( ToTheSwarm );
+            var swarms = DroneSwarmManager.Instance;
+            swarms.ActivateGroup( 0 );
+            Play.Do( "wait 0.05" );
+            var controller = swarms.ActiveGroups[1];
+            new List<DroneMovement>( controller.ActiveDrones )[0].SelfDeSpawn();
+            Play.Do( "wait 0.7" );
+            Assert.Equal( 2, controller.ActiveDrones.Count );
+            Assert.Contains( controller, swarms.ActiveGroups );
+
+            // The last go while the group still waits out its spawn delay: it ends when the wait does.
+            foreach ( var drone in new List<DroneMovement>( controller.ActiveDrones ) ) drone.SelfDeSpawn();
+            Play.Do( "wait 0.3" );
+            Assert.DoesNotContain( controller, swarms.ActiveGroups );
+            Assert.False( controller.gameObject.activeSelf );
+        }
+
+        [Fact]
+        public void ATimedSpawnerSwitchedOffInItsWaitSpawnsAgainWhenBackOn () {
+            Play.Start( ToTheSwarm );
+            var spawner = Switch<TimedSpawn>( GameObject.Find( "Level" ), "source", new GameObject( "Crate" ), "delay", 0.5f, "limit", 3 );
+            Play.Do( "wait 0.2" );
+            spawner.SetActive( false );
+            spawner.SetActive( true );
+            Play.Do( "wait 0.6" );
+            Assert.Single( spawner.GetComponent<TimedSpawn>().spawnSet );
         }
 
         [Fact]
