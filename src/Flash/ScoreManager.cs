@@ -43,6 +43,7 @@ namespace Flash
             sinceLastCollision = 0;
             scoreMultiplier = 1;
             finalPlayerScore = 0;
+            startScoring = false;
 
             // Restarting the countdown cancels any earlier one, so scoring begins 5 seconds after
             // the latest reset.
