@@ -40,6 +40,8 @@ namespace Flash
                 }
                 else
                 {
+                    // A resume within the half second cancels the pending mute.
+                    StopAllCoroutines();
                     UnpauseMasterVolume();
                 }
             }
