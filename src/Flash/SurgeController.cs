@@ -36,7 +36,7 @@ namespace Flash
         public float Acceleration
         {
             get { return acceleration; }
-            set { acceleration += value; }
+            set { acceleration = value; }
         }
 
         /// <summary>
@@ -50,6 +50,7 @@ namespace Flash
             {
                 return;
             }
+            activeWaypoints = null;
             movementProcess = StartCoroutine(Movement());
         }
 
@@ -76,13 +77,18 @@ namespace Flash
                 movementProcess = null;
             }
 
-            // This needs at least one reached waypoint and one remaining waypoint, or Peek throws.
-            // Movement then rebuilds both collections from the list, so progress restarts from the
-            // first waypoint.
-            transform.position = discardedWaypoints.Peek().transform.position;
-            transform.rotation = Quaternion.LookRotation(activeWaypoints.Peek().transform.position - transform.position);
+            // With no reached waypoint Surge stays where it is. With waypoints remaining, movement
+            // restarts and carries on with them; with none (or before the first start) it stays.
+            if (discardedWaypoints != null && discardedWaypoints.Count > 0)
+            {
+                transform.position = discardedWaypoints.Peek().transform.position;
+            }
+            if (activeWaypoints != null && activeWaypoints.Count > 0)
+            {
+                transform.rotation = Quaternion.LookRotation(activeWaypoints.Peek().transform.position - transform.position);
 
-            movementProcess = StartCoroutine(Movement());
+                movementProcess = StartCoroutine(Movement());
+            }
         }
 
         /// <summary>
@@ -103,8 +109,13 @@ namespace Flash
                 yield break;
             }
 
-            activeWaypoints = new Queue<SphereCollider>(waypoints);
-            discardedWaypoints = new Stack<SphereCollider>();
+            // StartMovement clears the queue, so a new run starts from the first waypoint; a
+            // restart after ResetToLast carries on with the waypoints not yet reached.
+            if (activeWaypoints == null)
+            {
+                activeWaypoints = new Queue<SphereCollider>(waypoints);
+                discardedWaypoints = new Stack<SphereCollider>();
+            }
 
             while (activeWaypoints.Count > 0)
             {
@@ -130,6 +141,8 @@ namespace Flash
 
                 yield return waitForEndOfFrame;
             }
+
+            movementProcess = null;
         }
     }
 }
