@@ -243,9 +243,8 @@ namespace Flash.VFX
 
                 for (int i = 0; i < lineRenderer.positionCount; i++)
                 {
-                    // This starts from localPosition, which is parent-relative, while the end
-                    // point is in this object's own space.
-                    points[i] = Vector3.Lerp(transform.localPosition, intersectionPoint, i / (float)linePoints) + Random.onUnitSphere * segmentSize;
+                    // This starts from this object's own origin, in the same space as the end point.
+                    points[i] = Vector3.Lerp(Vector3.zero, intersectionPoint, i / (float)linePoints) + Random.onUnitSphere * segmentSize;
                 }
             }
 

@@ -84,7 +84,7 @@ namespace Flash.VFX
                     // Inner points sit on the straight line and are pushed up to arcVariation in a
                     // random direction; the ends stay fixed.
                     Vector3 pointPosition =
-                        Vector3.Lerp(transform.position, target.position, (float)i / (float)pointCount) +
+                        Vector3.Lerp(transform.position, target.position, (float)i / (float)(pointCount - 1)) +
                         Random.onUnitSphere * arcVariation;
                     lineRenderer.SetPosition(i, pointPosition);
                 }
