@@ -99,6 +99,8 @@ namespace Selravex.Tests {
             Assert.Equal( 180f, body.eulerAngles.z, 5f );
             Assert.InRange( surge.position.z, 100f, 160f );
             Assert.Equal( 3, sphere.positionCount );
+            // The local-space bolts start at the runner's own origin, wherever he is along the tunnel.
+            Assert.InRange( Scene.Get<Vector3[]>( Runner.GetComponent<Flash.VFX.LightningSphere>(), "points" )[0].magnitude, 0f, 1.01f );
             Assert.True( tunnel.GetTextureOffset( "_MainTex" ).y > 5f );
             Assert.Equal( Camera.main.transform.position, view.position );
             Assert.Equal( 3f, view.localScale.z );
@@ -176,9 +178,39 @@ namespace Selravex.Tests {
 
             Assert.InRange( Runner.position.z, z - 20f, z - 18f );
             Assert.Equal( Quaternion.identity, Runner.rotation );
-            Assert.InRange( GameObject.Find( "Surge" ).transform.position.z, 87f, 90f );
+            Assert.InRange( GameObject.Find( "Surge" ).transform.position.z, 90f, 93f );
             Play.Do( "wait 0.2" );
             Assert.True( Runner.position.z > z - 18f );
+            // The rival carries on to his next waypoint, not back to his first.
+            Assert.InRange( GameObject.Find( "Surge" ).transform.position.z, 95f, 105f );
+        }
+
+        [Fact]
+        public void RivalResetBeforeHisFirstWaypointOrAfterHisLastCarriesOnAndCanStartAgain () {
+            Play.Start();
+            SceneManager.LoadScene( 4 );
+            Engine.Step();
+            var surge = GameObject.Find( "Surge" ).GetComponent<SurgeController>();
+            Scene.Set( surge, "waypoints", new List<SphereCollider> {
+                GameObject.Find( "Waypoint30" ).GetComponent<SphereCollider>(), GameObject.Find( "Waypoint90" ).GetComponent<SphereCollider>() } );
+            Play.Do( "wait 0.1" );
+
+            // Before any waypoint is reached he stays where he is and runs on.
+            surge.ResetToLast();
+            Play.Do( "wait 2.5" );
+            Assert.Equal( 90f, surge.transform.position.z, 1 );
+
+            // Done with his waypoints, a new start runs them again from the first.
+            surge.StartMovement();
+            Play.Do( "wait 0.2" );
+            Assert.InRange( surge.transform.position.z, 75f, 85f );
+
+            // With every waypoint reached, a reset puts him back on the last, where he stays.
+            Play.Do( "wait 3" );
+            surge.transform.position += Vector3.forward * 5f;
+            surge.ResetToLast();
+            Play.Do( "wait 0.2" );
+            Assert.Equal( 90f, surge.transform.position.z );
         }
 
         [Fact]
@@ -236,12 +268,20 @@ namespace Selravex.Tests {
             Play.Do( "wait 1" );
             Assert.Equal( "x8", multiplier.text );
             Assert.Equal( 8, ScoreManager.scoreMultiplier );
+            Assert.True( Points > 0f );
 
             Controller.OnHitObject.Invoke();
             Assert.Equal( "", multiplier.text );
             Assert.Equal( 1, ScoreManager.scoreMultiplier );
             Play.Do( "wait 1.1" );
             Assert.Equal( "x2", multiplier.text );
+
+            // A reset mid-run holds the points at zero until its own five-second countdown ends.
+            score.ResetScore();
+            Play.Do( "wait 4.9" );
+            Assert.Equal( 0f, Points );
+            Play.Do( "wait 0.2" );
+            Assert.True( Points > 0f );
         }
 
         [Fact]
@@ -260,6 +300,14 @@ namespace Selravex.Tests {
             Play.Do( "look ResumeButton 2" );
             Assert.False( source.mute );
 
+            // A resume within the half second cancels the mute still to come.
+            var menu = UnityEngine.Object.FindObjectOfType<Common.UI.UIPauseMenu>();
+            menu.Open = true;
+            Play.Do( "wait 0.2" );
+            menu.Open = false;
+            Play.Do( "wait 1" );
+            Assert.False( source.mute );
+
             // A player who muted the game stays muted on resume.
             Play.Start();
             PlayerPrefs.SetInt( "Belrarex.Mute", 1 );
@@ -276,6 +324,11 @@ namespace Selravex.Tests {
 
         private static Transform Runner {
             get { return GameObject.Find( "Flash" ).transform; }
+        }
+
+        /// <summary>The points scored so far in the run.</summary>
+        private static float Points {
+            get { return (float)typeof( ScoreManager ).GetField( "currentPlayerScore", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static ).GetValue( null ); }
         }
 
         private static FlashController Controller {
