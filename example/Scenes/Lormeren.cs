@@ -158,6 +158,8 @@ namespace Example.Scenes {
         private static CarController Car ( Scene scene, string name, Transform parent, Vector3 position, int topspeed ) {
             var go = scene.Object( name, parent, position );
             scene.Add<Rigidbody>( go ).mass = 1000f;
+            // The body keeps to the level's time: it slows with it and holds still while the game is paused.
+            scene.Add<Timeline>( go, "globalClockKey", "Level" );
             var box = scene.Add<BoxCollider>( go );
             box.center = new Vector3( 0f, 0.5f, 0f );
             box.size = new Vector3( 1.8f, 1f, 4f );

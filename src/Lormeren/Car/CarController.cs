@@ -404,7 +404,7 @@ namespace Lormeren.Car
             if (Mathf.Abs(oldRotation - transform.eulerAngles.y) < 10f)
             {
                 var velRotation = Quaternion.AngleAxis(turnAdjust, Vector3.up);
-                rigidbody.velocity = velRotation*rigidbody.velocity*Mathf.Clamp(timeline.timeScale, 0, 1);
+                rigidbody.velocity = velRotation*rigidbody.velocity;
             }
 
             oldRotation = transform.eulerAngles.y;
