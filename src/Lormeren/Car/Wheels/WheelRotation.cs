@@ -18,6 +18,7 @@ namespace Lormeren.Car.Wheels
 
         private Chronos.Timeline timeline;
         private Material[] materials;
+        private Vector2 offSet;
 
         private void Awake()
         {
@@ -47,11 +48,10 @@ namespace Lormeren.Car.Wheels
 
         private void Update()
         {
-            // The offset is time multiplied by the current speed. A change in speed therefore
-            // jumps the texture, and speeds late in the run scroll faster.
-            float offSetX = (timeline.time*scrollSpeed.x)*carController.CurrentSpeed;
-            float offSetY = (timeline.time*scrollSpeed.y)*carController.CurrentSpeed;
-            materials[materialIndex].SetTextureOffset("_MainTex", new Vector2(offSetX, offSetY));
+            // Each frame the offset moves on by the frame's time multiplied by the current speed,
+            // so the texture scrolls smoothly as the speed changes.
+            offSet += timeline.deltaTime*scrollSpeed*carController.CurrentSpeed;
+            materials[materialIndex].SetTextureOffset("_MainTex", offSet);
             // The timeline is looked up again every frame, so a change to the root's Timeline is
             // picked up.
             timeline = gameObject.transform.root.gameObject.GetComponent<Chronos.Timeline>();
