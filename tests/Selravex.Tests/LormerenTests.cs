@@ -215,6 +215,22 @@ namespace Selravex.Tests {
             Assert.Equal( 0f, Car.eulerAngles.y, 1 );
         }
 
+        // A slowed level clock no longer bleeds the car's speed away step by step; a stopped one holds the car.
+        [Fact]
+        public void SlowedLevelClockKeepsTheCarGoingAndAStoppedOneHoldsIt () {
+            Race( "head 0 0 0 4" );
+            var clock = App.ApplicationManager.TimeManager.GetClockController<Common.Time.SelravexClockController>().LevelClock;
+            clock.localTimeScale = 0.5f;
+            var z = Car.position.z;
+            Play.Do( "head 0 0 0 2" );
+            Assert.True( Car.position.z - z > 20f );
+
+            clock.localTimeScale = 0f;
+            z = Car.position.z;
+            Play.Do( "head 0 0 0 1" );
+            Assert.Equal( z, Car.position.z );
+        }
+
         [Fact]
         public void PauseEasesTheBossClockToAStopAndBack () {
             Race( "head 0 0 0 1" );
