@@ -28,6 +28,7 @@ namespace Elralia
 
         Timeline timeline;
         bool mutePref;
+        Coroutine pauseVolume;
 
         // Use this for initialization
         void Start()
@@ -60,7 +61,7 @@ namespace Elralia
 
                 // Mute Master Volume
                 if (!mutePref)
-                    StartCoroutine(pauseMasterVolume());
+                    pauseVolume = StartCoroutine(pauseMasterVolume());
             }
             else
             {
@@ -73,7 +74,9 @@ namespace Elralia
 
         IEnumerator YieldUnPause(YieldInstruction yieldInst)
         {
-            // Restore master volume
+            // Restore master volume, dropping a mute still waiting on its delay
+            if (pauseVolume != null)
+                StopCoroutine(pauseVolume);
             if (!mutePref)
                 UnpauseMasterVolume();
 
