@@ -140,10 +140,10 @@ namespace Elralia.Boss
 			distanceReached = Mathf.Abs(distanceToPlayer - targetDistance) < distReachThreshold;
 
 			// targetSpeed is a multiplier on the phase speed. With phase speed 10 and nearSpeed
-			// 1.5, the boss eases toward 15. The result is scaled by timeScale a second time, on
-			// top of the already scaled deltaTime.
-			actualSpeed = Mathf.SmoothStep(actualSpeed, targetSpeed * levelController.currentPhaseSpeed, timeline.deltaTime * deltaMult) * timeline.timeScale;
-			waypointFollow.speed = actualSpeed;
+			// 1.5, the boss eases toward 15. The speed handed to the path is scaled by timeScale
+			// a second time, on top of the already scaled deltaTime.
+			actualSpeed = Mathf.SmoothStep(actualSpeed, targetSpeed * levelController.currentPhaseSpeed, timeline.deltaTime * deltaMult);
+			waypointFollow.speed = actualSpeed * timeline.timeScale;
 			waypointFollow.currentPhaseSpeed = levelController.currentPhaseSpeed * timeline.timeScale;
 			Vector3 toTarget = waypointFollow.transform.position;
 			if (exactPosition)
