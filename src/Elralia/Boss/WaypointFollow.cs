@@ -69,7 +69,7 @@ namespace Elralia.Boss
 		
 		void moveAlongPath()
 		{
-            speed *= timeLine.timeScale;
+            float stepSpeed = speed * timeLine.timeScale;
 
 			//if there is a current waypoint
 			if (currentWaypoint != null)
@@ -85,27 +85,32 @@ namespace Elralia.Boss
 			Vector3 heading = WaypointFollow.GetFirstDerivative(currentWaypoint.startPoint, currentWaypoint.midPoint1, currentWaypoint.midPoint2, currentWaypoint.endPoint, currentPosition);
 						
             //calculate changePos from speed and 1/heading so that when the curve is steeper, the position will change slower
-			float changePos = currentPosition + (speed * (1 / heading.magnitude));
+			float changePos = currentPosition + (stepSpeed * (1 / heading.magnitude));
 
             //change currentWaypoint based on changePos
             if (changePos < 0)
             {
                 // changePos below 0 steps back one waypoint. With no previous waypoint, speed
-                // becomes 0, and this class only ever multiplies it afterwards, so movement stays
-                // stopped.
+                // becomes 0 and the follower holds its place on the segment.
                 if (currentWaypoint.previousWaypoint != null)
                     currentWaypoint = currentWaypoint.previousWaypoint;
                 else
+                {
                     speed = 0.0f;
+                    changePos = currentPosition;
+                }
             }
             // Past the end of the segment, it advances only while the waypoint after next exists,
-            // so the follower halts one segment before the chain's end.
+            // so the follower halts one segment before the chain's end, holding its place there.
             if (changePos > 1)
             {
                 if (currentWaypoint.nextWaypoint.nextWaypoint != null)
                     currentWaypoint = currentWaypoint.nextWaypoint;
                 else
+                {
                     speed = 0.0f;
+                    changePos = currentPosition;
+                }
             }
 
             //if there is still a currentWaypoint by now
