@@ -14,7 +14,7 @@ namespace Elralia.Environment
 		/// </summary>
 		public void clearNextWaypoints()
 		{
-			startPoint = midPoint1 = midPoint2 = endPoint = transform.position;
+			startPoint = midPoint1 = midPoint2 = endPoint = Vector3.zero;
 			startRotation = endRotation = transform.rotation;
 
 			nextWaypoint = null;
@@ -31,6 +31,7 @@ namespace Elralia.Environment
         public Quaternion startRotation, endRotation;  //3rd order curves control points
 
         private bool connected;
+        private bool updatingLocation;
         /// <summary>
         /// Scales each curve handle as a fraction of the span length. For example, a 20 unit span
         /// with 0.5 puts the handle 10 units along forward.
@@ -77,16 +78,20 @@ namespace Elralia.Environment
         /// </summary>
         public void updateWaypointLocation()
         {
-            // Recurses into nextWaypoint so every later segment is refreshed too.
-            if (nextWaypoint != null)
+            // Recurses into nextWaypoint so every later segment is refreshed too, stopping where
+            // the route comes back to a waypoint already being refreshed. The points stay relative
+            // to this node, as connectNextWaypointObjects sets them.
+            if (nextWaypoint != null && !updatingLocation)
             {
-                midPoint1 = startPoint + transform.forward * Vector3.Distance(startPoint, nextWaypoint.transform.position) * smoothCurve;
-                midPoint2 = nextWaypoint.transform.position - nextWaypoint.transform.forward * Vector3.Distance(transform.position, nextWaypoint.transform.position) * nextWaypoint.smoothCurve;
+                updatingLocation = true;
+                midPoint1 = startPoint + transform.forward * Vector3.Distance(transform.position, nextWaypoint.transform.position) * smoothCurve;
+                midPoint2 = nextWaypoint.transform.position - transform.position - nextWaypoint.transform.forward * Vector3.Distance(transform.position, nextWaypoint.transform.position) * nextWaypoint.smoothCurve;
 
-                endPoint = nextWaypoint.transform.position;
+                endPoint = nextWaypoint.transform.position - transform.position;
                 endRotation = nextWaypoint.transform.rotation;
 
                 nextWaypoint.updateWaypointLocation();
+                updatingLocation = false;
             }
         } // update waypoint
 
