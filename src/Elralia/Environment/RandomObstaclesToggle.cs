@@ -13,7 +13,7 @@ namespace Elralia.Environment
         /// </summary>
         void OnEnable()
         {
-            obstacles = GetComponentsInChildren<RandomObstacle>();
+            obstacles = GetComponentsInChildren<RandomObstacle>(true);
             toggleobstacles(false);
             randomActivateobstacles(obstacleOdds);
         }
