@@ -27,8 +27,8 @@ namespace Elralia.Player
             Debug.Log("Player stuns Boss!");
             if (ramEffectPrefab != null)
             {
-                Instantiate(ramEffectPrefab);
-                ramEffectPrefab.SetActive(true);
+                GameObject ramEffect = Instantiate(ramEffectPrefab);
+                ramEffect.SetActive(true);
             }
 
             bossStunEvent.timeStun = timerForStun;
