@@ -238,6 +238,11 @@ namespace Elralia.Player
 
         private void updateCharging()
         {
+            // Without a trident there is no emission to tint.
+            if (tridentMat == null)
+            {
+                return;
+            }
             if (charging)
             {
                 tridentMat.SetColor("_Emission", Color.Lerp(tridentMat.GetColor("_Emission"), new Color(0.8f, 0.5f, 0.2f, 1f), timeline.deltaTime * 3f));
@@ -584,7 +589,6 @@ namespace Elralia.Player
             {
                 moveVector = useCamForward * actualSpeed;
             }
-            moveVector = camTransform.forward * actualSpeed;
                 playerRigid.velocity = moveVector * velocityMultiplier;
                 // Scales the turn by head pitch. A pitch of 0° gives 1, a pitch of 45° up or down
                 // (x = 45 or 315) gives 0.5, and a pitch of 90° gives 0. This way, rolling while
