@@ -107,6 +107,11 @@ namespace Elralia.Boss
 			{
 				StartCoroutine(Timer());
 			}
+			// With no slow-down to wait for, the particle timer starts timing the hide at once.
+			if (!triggerSlowDown)
+			{
+				active = true;
+			}
 			ToggleChildTransforms(true);
 		}
 
