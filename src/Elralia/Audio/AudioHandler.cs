@@ -53,8 +53,8 @@ namespace Elralia.Audio
                     audioSource.Play();
                 }
                 // A clip that ended by itself resets the state, so the next fadeIn can start it
-                // again.
-                if (!audioSource.isPlaying)
+                // again. While the timeline stands still a fade-in waiting to start is kept.
+                if (!audioSource.isPlaying && timeline.deltaTime > 0)
                 {
                     playing = false;
                     audioSource.volume = 0;

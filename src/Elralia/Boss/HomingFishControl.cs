@@ -62,6 +62,9 @@ namespace Elralia.Boss
             randomRot = Random.Range(-1, 1);
             transform.position = spawner.transform.position;
             escaped = false;
+            // A reused fish starts over from the fan-out, at rest.
+            phase = 0;
+            speed = 0f;
         }
         void Update()
         {
@@ -115,9 +118,10 @@ namespace Elralia.Boss
                         moveVector = transform.forward * speed;
                         if (escaped)
                         {
-                            // The fish keeps running for the rest of this frame after despawning,
-                            // so it can still move once.
+                            // Back in the pool, the fish neither moves again nor is killed a
+                            // second time this frame.
                             PoolManager.Pools["enemyProjectiles"].Despawn(gameObject.transform);
+                            return;
                         }
                     }
                     else

@@ -52,10 +52,10 @@ namespace Elralia.Environment
             // each frame. Closer than that, it dissipates.
             if (dist > 120.0f)
             {
-                container.transform.rotation = Quaternion.RotateTowards(container.transform.rotation, Quaternion.LookRotation(currentTarget - container.transform.localPosition), 0.3f);
-                container.transform.localPosition += container.transform.forward * 0.1f;
+                container.transform.localRotation = Quaternion.RotateTowards(container.transform.localRotation, Quaternion.LookRotation(currentTarget - container.transform.localPosition), 0.3f);
+                container.transform.localPosition += container.transform.localRotation * Vector3.forward * 0.1f;
 
-                if (container.transform.rotation == Quaternion.LookRotation(currentTarget - container.transform.localPosition))	//if target reached
+                if (container.transform.localRotation == Quaternion.LookRotation(currentTarget - container.transform.localPosition))	//if target reached
                 {
                     newTarget();
                 }

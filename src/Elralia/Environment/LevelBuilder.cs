@@ -98,7 +98,7 @@ namespace Elralia.Environment
 				for (int i = 0; i < currentModules.Length; i++)
 				{
 					// Each preset module snaps onto the one before it, in array order.
-					if (i > 0 && currentModules[i-1] != null)
+					if (i > 0 && currentModules[i-1] != null && currentModules[i] != null)
 					{
 						currentModules[i].previousModule = currentModules[i - 1];
 						currentModules[i].connectToPreviousLevelModule();

@@ -17,10 +17,11 @@ namespace Elralia.FX
 		void Update()
 		{
 			var main = pSys.main;
-			// Inverted mode speeds particles up as time slows. A time scale of 0.5 gives speed 2.
+			// Inverted mode speeds particles up as time slows. A time scale of 0.5 gives speed 2;
+			// at a time scale of 0 the speed is left as it was.
 			if (!invertTimescale)
 				main.simulationSpeed = Time.timeScale;
-			else
+			else if (Time.timeScale > 0f)
 				main.simulationSpeed = 1 / Time.timeScale;
 		}
 	}

@@ -22,7 +22,7 @@ namespace Elralia.Player
 
         private void CheckForSafePosition()
         {
-            collisionHits = Physics.OverlapBox(safetyCheckCenter.position, safetyExtents, transform.localRotation, intersectingLayer);
+            collisionHits = Physics.OverlapBox(safetyCheckCenter.position, safetyExtents, transform.rotation, intersectingLayer);
 
             // The position is saved only when the box touches nothing on intersectingLayer.
             // Otherwise the last clear position is kept.

@@ -98,7 +98,7 @@ namespace Elralia.Player
                 // holds for half a second of timeline time, then retracts.
                 tridentPosition += .3f;
 
-                yield return new WaitForSeconds(.001f);
+                yield return timeline.WaitForSeconds(.001f);
 
 
 
