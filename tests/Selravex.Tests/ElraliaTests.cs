@@ -107,6 +107,15 @@ namespace Selravex.Tests {
             Play.Do( "look ResumeButton 2", "head 0 0 0 1" );
             Assert.True( ambience.isPlaying );
             Assert.False( ambience.mute );
+
+            // A resume within half a second of the pause: the sounds play on, not muted.
+            var menu = UnityEngine.Object.FindObjectOfType<LannoLor.Application.UI.Pausing.AnimatedPauseMenu>();
+            menu.Open = true;
+            Play.Do( "wait 0.2" );
+            menu.Open = false;
+            Play.Do( "head 0 0 0 1" );
+            Assert.True( ambience.isPlaying );
+            Assert.False( ambience.mute );
         }
 
         [Fact]
@@ -315,11 +324,16 @@ namespace Selravex.Tests {
             StartGame( "wait 1" );
             var ram = new GameObject( "Ram" ).AddComponent<ObstacleRam>();
             ram.timerForStun = 1f;
+            ram.ramEffectPrefab = new GameObject( "RamEffect" );
+            ram.ramEffectPrefab.SetActive( false );
             var movement = Boss.GetComponent<BossMovement>();
             var kept = movement.targetDistance;
 
             ram.PlayerStunsBoss();
             Assert.True( Scene.Get<bool>( movement, "bossIsStunned" ) );
+            // The effect spawned from the prefab kept inactive shows; the prefab stays as it was.
+            Assert.True( GameObject.Find( "RamEffect(Clone)" ) );
+            Assert.False( ram.ramEffectPrefab.activeSelf );
             Assert.Equal( 200f, movement.targetDistance );
 
             Play.Do( "wait 0.5" );
@@ -335,6 +349,91 @@ namespace Selravex.Tests {
             StartGame( "head 0 0 0 4" );
             Assert.NotNull( GameObject.Find( "HomingFish(Clone)" ) );
             Assert.Null( GameObject.Find( "BossAttackTrigger" ) );
+        }
+
+        [Fact]
+        public void ASlowerLevelClockPacesTheBossPathWithoutWearingItsSpeedDownAndThePathHoldsAtItsEnd () {
+            StartGame( "head 0 0 0 2" );
+            var movement = Boss.GetComponent<BossMovement>();
+            var follow = movement.waypointFollow;
+            var phaseSpeed = GameObject.Find( "AM_LevelController" ).GetComponent<LevelController>().currentPhaseSpeed;
+            Timekeeper.instance.Clock( "Level" ).localTimeScale = 0.5f;
+            Play.Do( "head 0 0 0 1" );
+            // The boss still eases to its speed; the path takes it at the clock's pace.
+            var speed = Scene.Get<float>( movement, "actualSpeed" );
+            Assert.InRange( speed, 0.8f * phaseSpeed, 3f * phaseSpeed );
+            Assert.Equal( speed * 0.5f, follow.speed, 3 );
+
+            // Left to itself, the follower keeps its speed; past the last segment it can take, it holds at its end.
+            movement.enabled = false;
+            var modules = UnityEngine.Object.FindObjectOfType<LevelBuilder>().currentModules;
+            var exit = modules[modules.Length - 1].exitWaypoint;
+            follow.currentWaypoint = exit.previousWaypoint;
+            follow.speed = 10f;
+            Play.Do( "wait 0.5" );
+            Assert.Equal( 10f, follow.speed );
+            Play.Do( "wait 4" );
+            Assert.Equal( 0f, follow.speed );
+            Assert.True( Vector3.Distance( follow.transform.position, exit.transform.position ) < 10f );
+        }
+
+        [Fact]
+        public void ARemovedRockComesBackWhenItsModuleIsEnabledAgain () {
+            StartGame();
+            var module = GameObject.Find( "StartModule" );
+            var rock = module.transform.Find( "RockLeft" ).gameObject;
+            rock.SetActive( false );
+            // Odds below 1 roll every obstacle on.
+            module.GetComponent<RandomObstaclesToggle>().obstacleOdds = 0.5f;
+            module.SetActive( false );
+            module.SetActive( true );
+            Assert.True( rock.activeSelf );
+        }
+
+        [Fact]
+        public void ALockedDashHomesOnItsTargetAndAHeroWithNoTridentStillSwims () {
+            StartGame();
+            UnityEngine.Object.Destroy( GameObject.Find( "BossAttackTrigger" ) );
+            Play.Do( "wait 8.2" );
+            var hero = Player;
+            var spot = GameObject.Find( "WeakSpotA" );
+            Boss.GetComponent<BossMovement>().enabled = false;
+            hero.transform.position = spot.transform.position + new Vector3( 0f, -10f, -250f );
+            for ( var i = 0; i < 20 && !Scene.Get<bool>( hero, "dashTargetLocked" ); i++ ) Play.Do( "look WeakSpotA 0.1" );
+            Assert.True( Scene.Get<bool>( hero, "dashTargetLocked" ) );
+            spot.GetComponent<DashTarget>().OnPointerClick( null );
+            // The head turns 20 degrees off the target: the locked dash still heads for it.
+            Play.Do( "head 20 0 0 0.06" );
+            Assert.True( hero.dashing );
+            var velocity = hero.GetComponent<Rigidbody>().velocity;
+            Assert.InRange( velocity.x / velocity.z, -0.05f, 0.05f );
+
+            // With no trident the hero still swims where the head looks.
+            StartGame( "head 0 0 0 0.5" );
+            Scene.Set( Player, "tridentObject", null );
+            Scene.Set( Player, "tridentMat", null );
+            Play.Do( "head 45 0 0 0.3" );
+            Assert.True( Player.GetComponent<Rigidbody>().velocity.x > 10f );
+        }
+
+        [Fact]
+        public void ARevealTimedByItsParticlesHidesItsPiecesOnceThoseEnd () {
+            StartGame();
+            var reveal = GameObject.Find( "StartModule" ).transform.Find( "BossReveal" );
+            var rocks = reveal.Find( "RevealedRocks" ).gameObject;
+            // The revealed rocks carry the particles that time the hide; no slow-down is set at the start module.
+            var particles = rocks.AddComponent<ParticleSystem>();
+            var main = particles.main;
+            main.loop = false;
+            main.duration = 1f;
+            main.startLifetime = 0f;
+            Scene.Set( reveal.GetComponent<LevelModuleBossTrigger>(), "particleDisableTime", particles );
+            for ( var i = 0; i < 500 && !rocks.activeSelf; i++ ) Play.Do( "head 0 0 0 0.02" );
+            Assert.True( rocks.activeSelf );
+            Assert.True( particles.isPlaying );
+
+            Play.Do( "head 0 0 0 1.5" );
+            Assert.False( rocks.activeSelf );
         }
 
         [Fact]
