@@ -353,7 +353,7 @@ namespace Selravex.Tests {
 
         [Fact]
         public void ASlowerLevelClockPacesTheBossPathWithoutWearingItsSpeedDownAndThePathHoldsAtItsEnd () {
-            StartGame( "head 0 0 0 2" );
+            StartGame( "head 0 0 0 0.5" );
             var movement = Boss.GetComponent<BossMovement>();
             var follow = movement.waypointFollow;
             var phaseSpeed = GameObject.Find( "AM_LevelController" ).GetComponent<LevelController>().currentPhaseSpeed;
@@ -363,6 +363,8 @@ namespace Selravex.Tests {
             var speed = Scene.Get<float>( movement, "actualSpeed" );
             Assert.InRange( speed, 0.8f * phaseSpeed, 3f * phaseSpeed );
             Assert.Equal( speed * 0.5f, follow.speed, 3 );
+            // So does the hero, to half its swimming speed.
+            Assert.InRange( Player.actualSpeed, 0.45f * phaseSpeed, 0.55f * phaseSpeed );
 
             // Left to itself, the follower keeps its speed; past the last segment it can take, it holds at its end.
             movement.enabled = false;

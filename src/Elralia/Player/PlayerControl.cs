@@ -616,10 +616,10 @@ namespace Elralia.Player
         {
             if (!dashing)
             {
-                // Outside a dash the eased speed is also multiplied by the timeline's timeScale,
-                // so slow-down slows swimming. Dashes skip this, so they keep full speed during
-                // slow motion.
-                actualSpeed = Mathf.SmoothStep(actualSpeed, targetSpeed * AM_LevelControl_Ref.currentPhaseSpeed, timeline.deltaTime * deltaMult) * timeline.timeScale;
+                // Outside a dash the speed eases toward a target also multiplied by the timeline's
+                // timeScale, so slow-down slows swimming. Dashes skip this, so they keep full speed
+                // during slow motion.
+                actualSpeed = Mathf.SmoothStep(actualSpeed, targetSpeed * AM_LevelControl_Ref.currentPhaseSpeed * timeline.timeScale, timeline.deltaTime * deltaMult);
             }
             else
             {
