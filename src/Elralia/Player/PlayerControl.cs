@@ -238,6 +238,11 @@ namespace Elralia.Player
 
         private void updateCharging()
         {
+            // Without a trident there is no emission to tint.
+            if (tridentMat == null)
+            {
+                return;
+            }
             if (charging)
             {
                 tridentMat.SetColor("_Emission", Color.Lerp(tridentMat.GetColor("_Emission"), new Color(0.8f, 0.5f, 0.2f, 1f), timeline.deltaTime * 3f));
@@ -584,7 +589,6 @@ namespace Elralia.Player
             {
                 moveVector = useCamForward * actualSpeed;
             }
-            moveVector = camTransform.forward * actualSpeed;
                 playerRigid.velocity = moveVector * velocityMultiplier;
                 // Scales the turn by head pitch. A pitch of 0° gives 1, a pitch of 45° up or down
                 // (x = 45 or 315) gives 0.5, and a pitch of 90° gives 0. This way, rolling while
@@ -612,10 +616,10 @@ namespace Elralia.Player
         {
             if (!dashing)
             {
-                // Outside a dash the eased speed is also multiplied by the timeline's timeScale,
-                // so slow-down slows swimming. Dashes skip this, so they keep full speed during
-                // slow motion.
-                actualSpeed = Mathf.SmoothStep(actualSpeed, targetSpeed * AM_LevelControl_Ref.currentPhaseSpeed, timeline.deltaTime * deltaMult) * timeline.timeScale;
+                // Outside a dash the speed eases toward a target also multiplied by the timeline's
+                // timeScale, so slow-down slows swimming. Dashes skip this, so they keep full speed
+                // during slow motion.
+                actualSpeed = Mathf.SmoothStep(actualSpeed, targetSpeed * AM_LevelControl_Ref.currentPhaseSpeed * timeline.timeScale, timeline.deltaTime * deltaMult);
             }
             else
             {
