@@ -277,7 +277,19 @@ namespace Selravex.Tests {
             Assert.All( ring, e => Assert.True( e.GetComponent<EnemyHealth>().Dying ) );
             Assert.Equal( 10 * ( 100 + 500 ), ScoreManager.Instance.Score );
 
-            Play.Do( "head 0 -40 0 6" );
+            // The blast carries each enemy along its own path to its target, even as others come or go back to the
+            // pool.
+            var boosh = UnityEngine.Object.FindObjectOfType<Boosh>();
+            var starts = Scene.Get<System.Collections.Generic.List<Vector3>>( boosh, "startPositions" ).ToArray();
+            var targets = Scene.Get<System.Collections.Generic.List<Vector3>>( boosh, "targetPositions" ).ToArray();
+            Spawn( new Vector3( 0f, Floor, -10f ) );
+            var log = Play.Logged( () => Play.Do( "head 0 -40 0 6" ) );
+            Assert.DoesNotContain( "Exception", log );
+            for ( var i = 0; i < ring.Length; i++ ) {
+                var p = ring[i].transform.position;
+                var along = Vector3.Dot( p - starts[i], ( targets[i] - starts[i] ).normalized );
+                Assert.True( Vector3.Distance( p, Vector3.Lerp( starts[i], targets[i], along / Vector3.Distance( starts[i], targets[i] ) ) ) < 0.01f, i + ": " + p );
+            }
             Assert.Equal( 1f, clock.localTimeScale );
             Assert.True( App.LastScore.Win );
             Assert.Equal( 100, App.LastScore.EfficiencyValue );

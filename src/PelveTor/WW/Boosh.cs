@@ -33,6 +33,7 @@ namespace PelveTor.WW
 
         private List<Vector3> targetPositions = new List<Vector3>();
         private List<Vector3> startPositions = new List<Vector3>();
+        private List<GameObject> booshedEnemies = new List<GameObject>();
 
 
         public PelveTorManager wwManager;
@@ -154,9 +155,10 @@ namespace PelveTor.WW
 
             targetPositions.Clear();
             startPositions.Clear();
+            booshedEnemies.Clear();
 
             // Target and start lists are filled in list order; Update later reads them back by
-            // that same index.
+            // each enemy's place in booshedEnemies.
             foreach (GameObject go in wwManagerRef.Enemies)
             {
                 variance = new Vector3(
@@ -168,6 +170,7 @@ namespace PelveTor.WW
                 // and 5 vertically of the guide.
                 targetPositions.Add(guidePos + variance);
                 startPositions.Add(go.transform.position);
+                booshedEnemies.Add(go);
 
                 //Boost the Boosh damager when applied to Enemies
                 adjustedDamage = booshDamage * 50;
@@ -182,6 +185,7 @@ namespace PelveTor.WW
 
             // Positions are stored before this flag is set, so Update never reads lists that are
             // still filling.
+            t = 0;
             startMovingEnemies = true;
         }
 
@@ -241,16 +245,21 @@ namespace PelveTor.WW
                 if (startMovingEnemies)
                 {
                     //Move the enemies toward the guide position
-                    Mathf.Clamp01(t += timeline.deltaTime / 3f);
+                    t = Mathf.Clamp01(t + timeline.deltaTime / 3f);
 
-                    int i = 0;
                     foreach (GameObject enemy in wwManagerRef.Enemies)
                     {
-                        // Indexes the stored lists by list order, which assumes the enemy list has
-                        // not changed since the boosh.
-                        enemy.transform.position = Vector3.Lerp(startPositions[i], targetPositions[i], t);
-                        i++;
+                        // Only the booshed enemies move, each on its own stored path; enemies
+                        // spawned since are left alone.
+                        int i = booshedEnemies.IndexOf(enemy);
+                        if (i >= 0)
+                        {
+                            enemy.transform.position = Vector3.Lerp(startPositions[i], targetPositions[i], t);
+                        }
                     }
+
+                    // The move ends once the enemies reach their targets.
+                    startMovingEnemies = t < 1f;
                 }
             }
         }
