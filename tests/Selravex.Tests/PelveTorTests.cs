@@ -118,6 +118,28 @@ namespace Selravex.Tests {
         }
 
         [Fact]
+        public void AnEnemyLeftAndReachedAgainLandsAnewBeforeItStrikes () {
+            Load();
+            PlayerAttack.Instance.swordCollider.enabled = false;
+            var attack = Spawn( new Vector3( 0.35f, Floor, 6f ) ).GetComponent<EnemyAttack>();
+            var health = PlayerHealth.Instance;
+            var rig = Dash.Instance.transform;
+            for ( var i = 0; i < 60 && !Scene.Get<bool>( attack, "inRange" ); i++ ) Play.Do( "head 0 -40 0 0.1" );
+
+            // Half a second into its landing the player steps back out of its reach and in again: the landing starts
+            // over, and only then do its blows come, one in each cooldown.
+            Play.Do( "head 0 -40 0 0.5" );
+            rig.position += new Vector3( 0f, 0f, -6f );
+            Play.Do( "head 0 -40 0 0.2" );
+            rig.position += new Vector3( 0f, 0f, 6f );
+            Play.Do( "head 0 -40 0 1.3" );
+            Assert.False( attack.CanDamage );
+            Assert.Equal( 1000, health.currentHealth );
+            Play.Do( "head 0 -40 0 4" );
+            Assert.Equal( 990, health.currentHealth );
+        }
+
+        [Fact]
         public void ADashStopsShortOfAWallWaitsOutItsCooldownAndSkipsNearEnemies () {
             Load();
             var dash = Dash.Instance;

@@ -153,8 +153,12 @@ namespace PelveTor.WW {
         {
             anim.Play("Landing");
             enemyAudioControl.StopAudioHoverLoop();
-            // The flag is cleared before the coroutine starts so an earlier cancel doesn't abort
-            // this new attack.
+            // An earlier attack's landing or cooldown wait is stopped, and the flag cleared, so
+            // only this new attack goes on.
+            if (attackCoroutine != null)
+            {
+                StopCoroutine(attackCoroutine);
+            }
             attackCancelled = false;
             attackCoroutine = loopAttack(1.5f);
             StartCoroutine(attackCoroutine);
