@@ -80,8 +80,9 @@ namespace PelveTor.WW
 			{
 
 				foreach (var item in impaledEnemies) {
-					// Unlike the shield, there is no null check here, so an impaled enemy
-					// destroyed mid-dash makes this loop throw.
+					// As with the shield, an impaled enemy destroyed mid-dash leaves a null entry,
+					// which is skipped.
+					if (item == null) continue;
 					item.transform.SetParent (wwManagerRef.transform);
 
 					item.GetComponent<EnemyMove> ().KnockOver ();
