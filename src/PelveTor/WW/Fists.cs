@@ -31,6 +31,11 @@ namespace PelveTor.WW {
 			DemiGoddess.stopPunching += stopPunching;
 		}
 
+		void OnDestroy () {
+			DemiGoddess.startPunching -= startPunching;
+			DemiGoddess.stopPunching -= stopPunching;
+		}
+
 		void startPunching () {
 			GetComponent<SphereCollider>().enabled = true;
 		}
