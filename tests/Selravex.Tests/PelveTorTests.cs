@@ -102,6 +102,11 @@ namespace Selravex.Tests {
             Assert.DoesNotContain( "Exception", log );
             Assert.False( Block.Instance.IsBlocking );
 
+            // Let go just after the hold begins: the shield comes down and stays down.
+            Play.Do( "key Mouse0 0.32", "wait 0.5" );
+            Assert.False( Block.Instance.IsBlocking );
+            Assert.False( shield.activeSelf );
+
             Input.SetKey( KeyCode.Mouse0, true );
             Play.Do( "head 0 -40 0 0.6" );
             Assert.True( Block.Instance.IsBlocking );

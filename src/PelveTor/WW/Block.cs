@@ -127,6 +127,8 @@ namespace PelveTor.WW
         {
             if (!dashRef.IsDashing && !demiGoddessRef.IsTransforming)
             {
+                // A raise still waiting is stopped, so it can't put the guard back up after this.
+                StopAllCoroutines();
                 switch (wwManagerRef.CurrentForm)
                 {
                     case PlayerForm.human:
