@@ -212,7 +212,8 @@ namespace Example.Scenes {
         private static GameObject Player ( Scene scene, PelveTorManager manager, GameObject rig, GameObject weapons, GameObject ww, TextMesh loseText ) {
             var speedlines = scene.Object( "Speedlines", rig.transform, new Vector3( 0f, 1.6f, 1f ) );
             scene.Add<ParticleSystem>( speedlines );
-            var dash = scene.Add<Dash>( rig, "speedlines", speedlines );
+            // The dash's rays see the Default layer, where the walls and the floor are.
+            var dash = scene.Add<Dash>( rig, "speedlines", speedlines, "dashLayerMask", (LayerMask)1 );
             Scene.Set( weapons.transform.Find( "Vignette" ).GetComponent<CameraVignette>(), "ThisDash", dash );
 
             var eye = rig.transform.Find( "WWCamera" ).gameObject;

@@ -125,9 +125,8 @@ namespace PelveTor.WW {
             playerStartPos = this.transform.position;
             
             RaycastHit hit;
-            // The layer mask argument is the integer 9 used as a bit mask (layers 0 and 3), not
-            // the dashLayerMask field or layer index 9.
-            Physics.Raycast(startPos, fwd, out hit, 1000.0f, 9);
+            // The rays see only the layers in dashLayerMask.
+            Physics.Raycast(startPos, fwd, out hit, 1000.0f, dashLayerMask);
 
             //If I dont hit any wall at all:
             if (hit.distance == 0.0f)
@@ -138,7 +137,7 @@ namespace PelveTor.WW {
                 RaycastHit downHit;
                 // The dash point is dropped onto the ground below it; with no ground within 100
                 // units there is no target and no dash.
-                Physics.Raycast(targetPos, Vector3.down, out downHit, 100.0f, 9);
+                Physics.Raycast(targetPos, Vector3.down, out downHit, 100.0f, dashLayerMask);
 
                 //If I have a ground
                 if (downHit.distance != 0.0f)
@@ -173,7 +172,7 @@ namespace PelveTor.WW {
                             targetPos = Camera.main.transform.position + dashOffset;
 
                             RaycastHit downHit;
-                            Physics.Raycast(targetPos, Vector3.down, out downHit, 100.0f, 9);
+                            Physics.Raycast(targetPos, Vector3.down, out downHit, 100.0f, dashLayerMask);
 
                             if (downHit.distance != 0.0f)
                             {
@@ -204,7 +203,7 @@ namespace PelveTor.WW {
                     targetPos = Camera.main.transform.position + dashOffset;
 
                     RaycastHit downHit;
-                    Physics.Raycast(targetPos, Vector3.down, out downHit, 100.0f, 9);
+                    Physics.Raycast(targetPos, Vector3.down, out downHit, 100.0f, dashLayerMask);
 
                     //If I have a ground
                     if (downHit.distance != 0.0f)
