@@ -258,6 +258,25 @@ namespace Selravex.Tests {
         }
 
         [Fact]
+        public void AnEnemyKilledWhileDownComesBackFromThePoolToFallAfresh () {
+            Load();
+            var enemy = Spawn( new Vector3( 0f, Floor, 12f ) );
+            var move = enemy.GetComponent<EnemyMove>();
+            Play.Do( "wait 1.2" );
+            move.KnockOver();
+            enemy.GetComponent<EnemyHealth>().takeDamage( 100, DamageType.none );
+            Play.Do( "wait 3" );
+            Assert.False( enemy.activeSelf );
+
+            Assert.Same( enemy, Spawn( new Vector3( 0f, Floor, 12f ) ) );
+            Play.Do( "wait 1.2" );
+            move.KnockOver();
+            Play.Do( "wait 0.1" );
+            Assert.True( move.KnockedOver );
+            Assert.Equal( 50, enemy.GetComponent<EnemyHealth>().currentHealth );
+        }
+
+        [Fact]
         public void TheCrystalCountsTheEnemiesAroundItAndThePlayerMayComeNear () {
             Load();
             var crystal = GameObject.Find( "Crystal" ).transform.position;

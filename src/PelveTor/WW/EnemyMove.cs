@@ -108,6 +108,12 @@ namespace PelveTor.WW {
 
 			knockedOver = false;
 			canMove = false;
+			// One that died while knocked over comes back from the pool with its fall timer, fall
+			// extremes and animation speed reset.
+			t = 0f;
+			maxFallY = -10000f;
+			minFallY = 10000f;
+			anim.speed = 1f;
 
 			nav = GetComponent<NavMeshAgent> ();
 			nav.enabled = true;
