@@ -224,6 +224,24 @@ namespace Selravex.Tests {
         }
 
         [Fact]
+        public void AWaveStartsFromTheSpawnPointsLeftEvenFewerThanItAsksForOrNone () {
+            // One spawn point more is asked for than are left: each one left spawns.
+            var log = Play.Logged( () => { Load( s => s.multiSpawn = 3 ); Play.Do( "wait 4" ); } );
+            Assert.DoesNotContain( "Exception", log );
+            var enemies = WWManager.Instance.Enemies;
+            Assert.Contains( enemies, e => e.transform.position.x < -6f );
+            Assert.Contains( enemies, e => e.transform.position.x > 6f );
+
+            // With none yet (both join at the second wave), nothing spawns.
+            log = Play.Logged( () => {
+                Load( s => { GameObject.Find( "SpawnerLeft" ).GetComponent<Spawner>().activeWave = 2; GameObject.Find( "SpawnerRight" ).GetComponent<Spawner>().activeWave = 2; } );
+                Play.Do( "wait 4" );
+            } );
+            Assert.DoesNotContain( "Exception", log );
+            Assert.Empty( WWManager.Instance.Enemies );
+        }
+
+        [Fact]
         public void KillsAndClearedWavesScoreAndTheHighScoreIsKept () {
             Load();
             var score = ScoreManager.Instance;

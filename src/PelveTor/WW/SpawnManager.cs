@@ -159,9 +159,9 @@ namespace PelveTor.WW
                 spawnInterval = Mathf.Clamp(spawnInterval -= spawnIntervalDecrease, 3, 10);
                 spawnsPerWave += spawnsPerWaveIncrease;
                 difficultyMultiplier += difficultyMultiplierAmount;
-                // Clamped to the number of registered spawn points, so the loop in setSpawnPoint
-                // never indexes past the list. If there are no spawn points, Clamp(x, 1, 0) gives
-                // 0.
+                // Clamped to the number of registered spawn points at this wave; setSpawnPoint
+                // also stops at the list's end, as spawners may leave later. If there are no spawn
+                // points, Clamp(x, 1, 0) gives 0.
                 multiSpawn = Mathf.Clamp(multiSpawn += multiSpawnIncrease, 1, spawnPoints.Count);
                 wwEnemyManagerRef.updateDifficulty(difficultyMultiplier);
 
@@ -187,14 +187,14 @@ namespace PelveTor.WW
                     // spawn points.
                     HelperClass.Shuffle(spawnPoints);
 
-                    for (int i = 0; i < multiSpawn; i++)
+                    for (int i = 0; i < multiSpawn && i < spawnPoints.Count; i++)
                     {
                         spawnEnemy(spawnPoints[i]);//spawn enemy at random spawnpoint
                     }
                 }
-                else
+                else if (spawnPoints.Count == 1)
                 { 
-                // This branch also runs when spawnPoints is empty, and then index 0 throws.
+                // With no spawn point nothing spawns, but the wave is still tracked.
                 spawnEnemy(spawnPoints[0]);//spawn enemy at random spawnpoint
                 }
 
