@@ -166,7 +166,7 @@ namespace PelveTor.WW {
                         masterAudioEvent.Play("WW_Sword_Hit");
                         break;
                     case DamageType.shield:
-                        hitByKnockback = true;
+                        hitByKnockback = false;
                         pelveTorPunchFXPool.Spawn(hitFxPos.position, hitFxPos.rotation);
                         masterAudioEvent.Play("WW_Shield_Hit");
                         break;

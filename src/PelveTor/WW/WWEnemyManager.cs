@@ -131,6 +131,11 @@ namespace PelveTor.WW {
 
         }
 
+        private void OnDestroy()
+        {
+            CrystalHealth.enemiesNearCrystalUpdated -= enemiesNearCrystalUpdated;
+        }
+
         void emptySubscribe()
         {
             //So that the event can never have no subscribers

@@ -55,8 +55,9 @@ namespace PelveTor.WW
                 }
                 else
                 {
-                    // Unpausing within half a second can be followed by the delayed pause, leaving
-                    // audio paused.
+                    // A delayed pause still waiting is stopped, so it can't pause the audio after
+                    // the resume.
+                    StopAllCoroutines();
                     UnpauseMasterVolume();
                 }
             }
