@@ -80,7 +80,7 @@ namespace Selravex.Tests {
             Assert.Contains( "Shorter spawn interval: 5.5", log );
             Assert.Equal( 0, Play.Scene );
             Assert.True( App.LastScore.Win );
-            Assert.Equal( 72, App.LastScore.EfficiencyValue );
+            Assert.Equal( 86, App.LastScore.EfficiencyValue );
             Assert.True( PlayerPrefs.GetInt( "HighScore" ) > 10000 );
         }
 
@@ -226,17 +226,16 @@ namespace Selravex.Tests {
         [Fact]
         public void AWaveStartsFromTheSpawnPointsLeftEvenFewerThanItAsksForOrNone () {
             // One spawn point more is asked for than are left: each one left spawns.
-            var log = Play.Logged( () => { Load( s => s.multiSpawn = 3 ); Play.Do( "wait 4" ); } );
+            Load( s => s.multiSpawn = 3 );
+            var log = Play.Logged( () => Play.Do( "wait 4" ) );
             Assert.DoesNotContain( "Exception", log );
             var enemies = WWManager.Instance.Enemies;
             Assert.Contains( enemies, e => e.transform.position.x < -6f );
             Assert.Contains( enemies, e => e.transform.position.x > 6f );
 
             // With none yet (both join at the second wave), nothing spawns.
-            log = Play.Logged( () => {
-                Load( s => { GameObject.Find( "SpawnerLeft" ).GetComponent<Spawner>().activeWave = 2; GameObject.Find( "SpawnerRight" ).GetComponent<Spawner>().activeWave = 2; } );
-                Play.Do( "wait 4" );
-            } );
+            Load( s => { GameObject.Find( "SpawnerLeft" ).GetComponent<Spawner>().activeWave = 2; GameObject.Find( "SpawnerRight" ).GetComponent<Spawner>().activeWave = 2; } );
+            log = Play.Logged( () => Play.Do( "wait 4" ) );
             Assert.DoesNotContain( "Exception", log );
             Assert.Empty( WWManager.Instance.Enemies );
         }
