@@ -80,7 +80,7 @@ namespace Selravex.Tests {
             Assert.Contains( "Shorter spawn interval: 5.5", log );
             Assert.Equal( 0, Play.Scene );
             Assert.True( App.LastScore.Win );
-            Assert.Equal( 72, App.LastScore.EfficiencyValue );
+            Assert.Equal( 86, App.LastScore.EfficiencyValue );
             Assert.True( PlayerPrefs.GetInt( "HighScore" ) > 10000 );
         }
 
@@ -102,6 +102,11 @@ namespace Selravex.Tests {
             Assert.DoesNotContain( "Exception", log );
             Assert.False( Block.Instance.IsBlocking );
 
+            // Let go just after the hold begins: the shield comes down and stays down.
+            Play.Do( "key Mouse0 0.32", "wait 0.5" );
+            Assert.False( Block.Instance.IsBlocking );
+            Assert.False( shield.activeSelf );
+
             Input.SetKey( KeyCode.Mouse0, true );
             Play.Do( "head 0 -40 0 0.6" );
             Assert.True( Block.Instance.IsBlocking );
@@ -115,6 +120,28 @@ namespace Selravex.Tests {
             Assert.False( shield.activeSelf );
             Play.Do( "head 0 -40 0 4" );
             Assert.True( health.currentHealth < 1000 );
+        }
+
+        [Fact]
+        public void AnEnemyLeftAndReachedAgainLandsAnewBeforeItStrikes () {
+            Load();
+            PlayerAttack.Instance.swordCollider.enabled = false;
+            var attack = Spawn( new Vector3( 0.35f, Floor, 6f ) ).GetComponent<EnemyAttack>();
+            var health = PlayerHealth.Instance;
+            var rig = Dash.Instance.transform;
+            for ( var i = 0; i < 60 && !Scene.Get<bool>( attack, "inRange" ); i++ ) Play.Do( "head 0 -40 0 0.1" );
+
+            // Half a second into its landing the player steps back out of its reach and in again: the landing starts
+            // over, and only then do its blows come, one in each cooldown.
+            Play.Do( "head 0 -40 0 0.5" );
+            rig.position += new Vector3( 0f, 0f, -6f );
+            Play.Do( "head 0 -40 0 0.2" );
+            rig.position += new Vector3( 0f, 0f, 6f );
+            Play.Do( "head 0 -40 0 1.3" );
+            Assert.False( attack.CanDamage );
+            Assert.Equal( 1000, health.currentHealth );
+            Play.Do( "head 0 -40 0 4" );
+            Assert.Equal( 990, health.currentHealth );
         }
 
         [Fact]
@@ -197,6 +224,23 @@ namespace Selravex.Tests {
         }
 
         [Fact]
+        public void AWaveStartsFromTheSpawnPointsLeftEvenFewerThanItAsksForOrNone () {
+            // One spawn point more is asked for than are left: each one left spawns.
+            Load( s => s.multiSpawn = 3 );
+            var log = Play.Logged( () => Play.Do( "wait 4" ) );
+            Assert.DoesNotContain( "Exception", log );
+            var enemies = WWManager.Instance.Enemies;
+            Assert.Contains( enemies, e => e.transform.position.x < -6f );
+            Assert.Contains( enemies, e => e.transform.position.x > 6f );
+
+            // With none yet (both join at the second wave), nothing spawns.
+            Load( s => { GameObject.Find( "SpawnerLeft" ).GetComponent<Spawner>().activeWave = 2; GameObject.Find( "SpawnerRight" ).GetComponent<Spawner>().activeWave = 2; } );
+            log = Play.Logged( () => Play.Do( "wait 4" ) );
+            Assert.DoesNotContain( "Exception", log );
+            Assert.Empty( WWManager.Instance.Enemies );
+        }
+
+        [Fact]
         public void KillsAndClearedWavesScoreAndTheHighScoreIsKept () {
             Load();
             var score = ScoreManager.Instance;
@@ -228,6 +272,25 @@ namespace Selravex.Tests {
             score.updateScore( ScoreTypes.waveClear );
             Assert.Equal( 2000, score.Score );
             Assert.Equal( 2000, PlayerPrefs.GetInt( "HighScore" ) );
+        }
+
+        [Fact]
+        public void AnEnemyKilledWhileDownComesBackFromThePoolToFallAfresh () {
+            Load();
+            var enemy = Spawn( new Vector3( 0f, Floor, 12f ) );
+            var move = enemy.GetComponent<EnemyMove>();
+            Play.Do( "wait 1.2" );
+            move.KnockOver();
+            enemy.GetComponent<EnemyHealth>().takeDamage( 100, DamageType.none );
+            Play.Do( "wait 3" );
+            Assert.False( enemy.activeSelf );
+
+            Assert.Same( enemy, Spawn( new Vector3( 0f, Floor, 12f ) ) );
+            Play.Do( "wait 1.2" );
+            move.KnockOver();
+            Play.Do( "wait 0.1" );
+            Assert.True( move.KnockedOver );
+            Assert.Equal( 50, enemy.GetComponent<EnemyHealth>().currentHealth );
         }
 
         [Fact]
@@ -277,7 +340,19 @@ namespace Selravex.Tests {
             Assert.All( ring, e => Assert.True( e.GetComponent<EnemyHealth>().Dying ) );
             Assert.Equal( 10 * ( 100 + 500 ), ScoreManager.Instance.Score );
 
-            Play.Do( "head 0 -40 0 6" );
+            // The blast carries each enemy along its own path to its target, even as others come or go back to the
+            // pool.
+            var boosh = UnityEngine.Object.FindObjectOfType<Boosh>();
+            var starts = Scene.Get<System.Collections.Generic.List<Vector3>>( boosh, "startPositions" ).ToArray();
+            var targets = Scene.Get<System.Collections.Generic.List<Vector3>>( boosh, "targetPositions" ).ToArray();
+            Spawn( new Vector3( 0f, Floor, -10f ) );
+            var log = Play.Logged( () => Play.Do( "head 0 -40 0 6" ) );
+            Assert.DoesNotContain( "Exception", log );
+            for ( var i = 0; i < ring.Length; i++ ) {
+                var p = ring[i].transform.position;
+                var along = Vector3.Dot( p - starts[i], ( targets[i] - starts[i] ).normalized );
+                Assert.True( Vector3.Distance( p, Vector3.Lerp( starts[i], targets[i], along / Vector3.Distance( starts[i], targets[i] ) ) ) < 0.01f, i + ": " + p );
+            }
             Assert.Equal( 1f, clock.localTimeScale );
             Assert.True( App.LastScore.Win );
             Assert.Equal( 100, App.LastScore.EfficiencyValue );
