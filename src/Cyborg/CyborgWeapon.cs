@@ -99,6 +99,11 @@ namespace Cyborg
         /// cool-down. Only one runs at a time; ClearWeaponProcess stops it and nulls the field.
         /// </summary>
         private IEnumerator weaponProcess;
+        /// <summary>
+        /// The pending end of the last dwell burst; a new dwell burst or an interrupting stop
+        /// cancels it.
+        /// </summary>
+        private Coroutine burstEndCountdown;
         [SerializeField]
         private bool overHeated;
         [SerializeField]
@@ -204,16 +209,17 @@ namespace Cyborg
         public void DwellFiring()
         {
 
-            // Cancels a pending Invoke of StopFiring so an earlier scheduled stop does not cut
-            // this burst short.
+            // Cancels a pending Invoke of StopFiring and the earlier burst's countdown so an
+            // earlier scheduled stop does not cut this burst short.
             CancelInvoke("StopFiring");
+            if (burstEndCountdown != null) StopCoroutine(burstEndCountdown);
 
             if (!cyborgGameplaymanagerRef.isPaused)
             {
                 StartFiring();
                 // Dwell firing is a fixed burst: StopFiring runs 2.25 seconds of timeline time
-                // later. Each call starts its own countdown.
-                StartCoroutine(BurstEndCountdown());
+                // later. Each call starts its own countdown in place of the earlier one.
+                burstEndCountdown = StartCoroutine(BurstEndCountdown());
             }
         }
 
@@ -305,10 +311,12 @@ namespace Cyborg
 
             playerStopFiring.Invoke();
 
-            // interruptFireLimit cancels a pending StopFiring Invoke once, then clears itself.
+            // interruptFireLimit cancels a pending StopFiring Invoke and the dwell burst's
+            // countdown once, then clears itself.
             if (interruptFireLimit)
             {
                 CancelInvoke("StopFiring");
+                if (burstEndCountdown != null) StopCoroutine(burstEndCountdown);
                 interruptFireLimit = false;
             }
         }
@@ -371,6 +379,9 @@ namespace Cyborg
             {
                 Debug.LogError("CyborgWeapon.cs: Start(): ventForeground is null");
             }
+            // For example, MaxLaserDistance 2000 gives (0, 0, 2000).
+            maxLaserVector = new Vector3(0, 0, MaxLaserDistance);
+
             if (LaserLineRenderer == null)
             {
                 Debug.LogError("CyborgWeapon.cs: Start(): laserLineRenderer is null");
@@ -386,9 +397,6 @@ namespace Cyborg
                 HitObject = null;
             }
 
-
-            // For example, MaxLaserDistance 2000 gives (0, 0, 2000).
-            maxLaserVector = new Vector3(0, 0, MaxLaserDistance);
             currentCoolDownRate = normalCoolDownRate;
 
             WeaponActive = true;
@@ -420,7 +428,7 @@ namespace Cyborg
             if (LaserLineRenderer != null)
             {
                 // While overheated the laser shrinks to zero length. Otherwise it ends at the
-                // first collider hit within 500 units.
+                // first collider hit within 500 units, or runs its full length past empty space.
                 if (!overHeated)
                 {
                     RaycastHit hit;
@@ -439,6 +447,11 @@ namespace Cyborg
                             LaserLineRenderer.SetPosition(1, maxLaserVector);
                             HitObject = null;
                         }
+                    }
+                    else
+                    {
+                        LaserLineRenderer.SetPosition(1, maxLaserVector);
+                        HitObject = null;
                     }
                 }
                 else
@@ -510,13 +523,15 @@ namespace Cyborg
 
 
             // Runs until overHeated turns true or the coroutine is stopped. Each pass fires at
-            // most one shot, then waits fireRate seconds. The trailing yield null keeps the loop
-            // from spinning within one frame when no weapon can fire.
+            // most one shot (none while the weapon is inactive), then waits fireRate seconds.
+            // The trailing yield null keeps the loop from spinning within one frame when no
+            // weapon can fire.
             while (!overHeated)
             {
                 if (!WeaponActive)
                 {
                     yield return null;
+                    continue;
                 }
                 if (currentWeapon.weaponType == WeaponType.Heavy && RocketActive)
                 {
