@@ -265,6 +265,8 @@ namespace Cyborg
 					// Only does this when we're supposed to resume flocking
 					if (canResumeFlocking)
 					{
+						// An attack left the body kinematic; steering needs it dynamic again.
+						this.droneBody.isKinematic = false;
 						this.droneBody.WakeUp();
 						OnFlockStateChanged(FlockState.FollowFlock);
 						break;
@@ -303,8 +305,8 @@ namespace Cyborg
 			int currentSteeringCount = 0;
 			foreach (DroneMovement target in targets)
 			{
-				// facingAngle holds a cosine but IsFacing compares it against degrees, so this
-				// filter decides which neighbours count.
+				// facingAngle holds a cosine, so only neighbours within FacingCosine degrees of
+				// this drone's forward count.
 				if (IsFacing(target.transform.position, this.facingAngle) == true)
 				{
 					centerOfMass += target.transform.position;
@@ -711,7 +713,7 @@ namespace Cyborg
 
 			// create the avoid target from the point of collision before semi-random
 			this.avoidanceTarget = activeHit.normal + activeHit.point + UnityEngine.Random.insideUnitSphere * this.activeConfig.CollisionAvoidance.WallAvoidanceDistance;
-			return Seek(this.avoidanceTarget, this.activeConfig.CollisionAvoidance.MaxAvoidanceAcceleration);
+			return this.avoidanceTarget;
 		}
 
 		/// <summary>
@@ -930,15 +932,15 @@ namespace Cyborg
 		/// Used to check angle of position relative to a target with angle limit, drone is facing target if true
 		/// </summary>
 		/// <param name="target">The target position to check</param>
-		/// <param name="angle">The angle limit to calculate bounds off</param>
-		/// <returns>Angle for given position towards target</returns>
+		/// <param name="angle">The cosine of the angle limit to calculate bounds off</param>
+		/// <returns>If the target lies within the angle limit of this drone's forward</returns>
 		private bool IsFacing(Vector3 target, float angle)
 		{
-			// direction from target position to transform position of drone
-			Vector3 toTarget = this.transform.position - target;
-			// Measures the angle between the target's world position and the vector to it, not
-			// this drone's forward, and returns true below the limit.
-			return Vector3.Angle(target, toTarget) < angle;
+			// direction from transform position of drone to target position
+			Vector3 toTarget = (target - this.transform.position).normalized;
+			// Compares the cosine between this drone's forward and the direction to the target
+			// with the limit.
+			return Vector3.Dot(this.transform.forward, toTarget) >= angle;
 		}
 
 		/// <summary>

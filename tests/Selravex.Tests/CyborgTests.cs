@@ -51,10 +51,10 @@ namespace Selravex.Tests {
             Assert.Equal( 100 + 100 + 200, Score );
             Assert.Equal( "x2", Player.MultiplierText.text );
 
-            Play.Do( Shoot( 2 ) );
-            Play.Do( "look CannonCore 4", "head 0 -30 0 0.1" );
+            Play.Do( Shoot( 1 ) );
+            Play.Do( "look CannonCore 4.5", "head 0 -30 0 0.1" );
             Assert.False( GameObject.Find( "Cannon" ).GetComponent<CyborgEnemyCannon>().isAlive );
-            Play.Do( Shoot( 3 ) );
+            Play.Do( Shoot( 1 ) );
             Assert.True( GameObject.Find( "Outro" ) != null );
             var health = Player.CurrentHp;
 
@@ -74,14 +74,14 @@ namespace Selravex.Tests {
         public void DronesShotsWearTheHealthDownAndDeathShowsTheFailView () {
             Play.Start( ToTheRound );
             // Eyes just above the swarm: the drones stay in view and shoot, the gaze passes over them.
-            Play.Do( "head 0 -12 0 20" );
+            Play.Do( "head 0 -10 0 20" );
             var slider = GameObject.Find( "HealthSlider" ).GetComponent<Slider>();
             Assert.InRange( Player.CurrentHp, 1, 99 );
             Assert.Equal( Mathf.Lerp( 0.43f, 0.9f, Player.CurrentHp / 100f ), slider.value, 3 );
             Assert.Equal( Player.CurrentHp / 100f, Scene.Get<float>( Player.CyborgVignetteHealthController, "healthNormalized" ), 3 );
             Assert.Equal( 0, Shots );
 
-            for ( var t = 0; t < 100 && Player.CurrentHp > 0; t++ ) Play.Do( "head 0 -12 0 0.5" );
+            for ( var t = 0; t < 100 && Player.CurrentHp > 0; t++ ) Play.Do( "head 0 -10 0 0.5" );
             Assert.Equal( 0, Player.CurrentHp );
             Assert.Null( App.LastScore );
             // Dead is dead: a later hit neither hurts nor ends the round again.
@@ -97,14 +97,14 @@ namespace Selravex.Tests {
         [Fact]
         public void ReplayFromTheScoreScreenPlaysASecondRoundWithItsOwnPlayer () {
             Play.Start( ToTheRound );
-            Play.Do( Shoot( 5 ) );
-            Play.Do( "look CannonCore 4", "head 0 -30 0 0.1" );
-            Play.Do( Shoot( 2 ) );
+            Play.Do( Shoot( 4 ) );
+            Play.Do( "look CannonCore 4.5", "head 0 -30 0 0.1" );
+            Play.Do( Shoot( 1 ) );
             Play.Do( "wait 5" );
             Assert.True( GameObject.Find( "WinView" ) != null );
             var first = Player;
 
-            var log = Play.Logged( () => Play.Do( "look ReplayButton 1.6", "head 0 40 0 2", "look GoButton 3", "wait 8", "look Enemy 2.5" ) );
+            var log = Play.Logged( () => Play.Do( "look ReplayButton 1.6", "head 0 40 0 2", "look GoButton 3", "head 0 -30 0 8", "look Enemy 2.5" ) );
             Assert.DoesNotContain( "Error", log );
             Assert.DoesNotContain( "Exception", log );
             Assert.True( first == null );
@@ -190,6 +190,38 @@ namespace Selravex.Tests {
             Assert.DoesNotContain( "CyborgWeapon:shoot", commanded );
         }
 
+        [Fact]
+        public void AnInactiveWeaponHoldsItsFireANewDwellGetsAWholeBurstAndTheLaserLetsGoOfWhatItLeaves () {
+            Play.Start( ToTheSwarm );
+            var weapon = Weapon;
+            Play.Do( "head 0 -40 0 0.1" );
+            // Inactive, the weapon holds its fire; active again, it fires.
+            weapon.WeaponActive = false;
+            weapon.StartFiring();
+            Play.Do( "wait 0.5" );
+            Assert.Equal( 0, Shots );
+            weapon.WeaponActive = true;
+            Play.Do( "wait 0.1" );
+            Assert.True( Shots > 0 );
+
+            // A dwell 1.5 s into the last one's burst fires its own 2.25 s: the earlier end doesn't stop it.
+            weapon.DwellFiring();
+            Play.Do( "wait 1.5" );
+            commanded.Clear();
+            weapon.DwellFiring();
+            Play.Do( "wait 2" );
+            Assert.DoesNotContain( "CyborgWeapon:stop", commanded );
+            Play.Do( "wait 0.5" );
+            Assert.Contains( "CyborgWeapon:stop", commanded );
+
+            // The laser ends on the drone it meets, and runs its full length once the aim leaves it.
+            Play.Do( "look Enemy 0.1" );
+            Assert.Equal( "Enemy", weapon.HitObject.name );
+            Play.Do( "head 0 -40 0 0.1" );
+            Assert.Null( weapon.HitObject );
+            Assert.Equal( new Vector3( 0f, 0f, weapon.MaxLaserDistance ), Scene.Get<Vector3[]>( weapon.LaserLineRenderer, "positions" )[1] );
+        }
+
         #endregion
 
         #region Swarms and attacks
@@ -210,6 +242,29 @@ namespace Selravex.Tests {
 
             Play.Do( "wait 2" );
             Assert.Equal( FlockState.FollowFlock, Scene.Get<FlockState>( enemy.parentObject.GetComponent<DroneMovement>(), "currentState" ) );
+            // Back in the flock it flies on.
+            var at = body.position;
+            Play.Do( "wait 0.5" );
+            Assert.NotEqual( at, body.position );
+        }
+
+        [Fact]
+        public void ADroneGathersWithTheDronesAheadOfItAndSteersForAPointBesideAWallItMeets () {
+            Play.Start( ToTheSwarm );
+            var drones = new List<DroneMovement>( DroneSwarmManager.Instance.ActiveGroups[0].ActiveDrones );
+            var drone = drones[0];
+            // Cohesion pulls toward a drone ahead, not one behind.
+            drone.transform.SetPositionAndRotation( new Vector3( 0f, 0f, 8f ), Quaternion.identity );
+            drones[1].transform.position = new Vector3( 0f, 0f, 10f );
+            Assert.True( drone.CohesionSteering( new[] { drones[1] } ).z > 0f );
+            drones[1].transform.position = new Vector3( 0f, 0f, 6f );
+            Assert.Equal( Vector3.zero, drone.CohesionSteering( new[] { drones[1] } ) );
+
+            // The back wall ahead: the drone heads for a point off the wall, by the hit.
+            drone.transform.position = new Vector3( 0f, 0f, 12.5f );
+            RaycastHit hit;
+            Assert.True( Physics.Raycast( drone.transform.position, Vector3.forward, out hit, 2f, 1 << 8 ) );
+            Assert.InRange( Vector3.Distance( drone.AvoidObjects( hit ), hit.point ), 0f, 2f );
         }
 
         [Fact]
